@@ -1,0 +1,186 @@
+using Scales.Models;
+using Scales.ViewModel;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+
+namespace Scales.Manager
+{
+    /// <summary>
+    /// Weighs by running LibraTool.exe and parsing the single line it writes to standard output.
+    /// </summary>
+    public class ExeTool : AbstractWeighTool
+    {
+        string Settings;
+        int Result;
+        List<PainoTieto> Results;
+        string outLine;
+        bool sucess = false;
+
+        public ExeTool()
+        {
+        }
+
+        /// <summary>
+        /// Results are reset before each run. Only distinct, non-null WorkNumbers are passed as
+        /// arguments, after the port settings string.
+        /// </summary>
+        public override bool PreWeigh(List<WeighingPoint> points)
+        {
+            Results = new List<PainoTieto>();
+            outLine = null;
+            string pathToExe = AppDomain.CurrentDomain.BaseDirectory + "LibraTool.exe";
+            if (!System.IO.File.Exists(pathToExe))
+            {
+                ErrorMessage = "Exe не найден";
+                return false;
+            }
+            var workNumbers = points.Where(a => a.WorkNumber.HasValue).Select(a => a.WorkNumber.Value).Distinct();
+            string args = $"{this.Settings} {string.Join(" ", workNumbers)}";
+            Debug.WriteLine(args);
+            var info = new ProcessStartInfo
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                CreateNoWindow = true,
+                FileName = pathToExe,
+                WindowStyle = ProcessWindowStyle.Hidden,
+                Arguments = args,
+            };
+            try
+            {
+                using (var process = Process.Start(info))
+                {
+                    if (process != null)
+                    {
+                        // Waits at most 5 seconds. If the process has not exited by then, the read
+                        // below can still block until it prints a line.
+                        process.WaitForExit(5000);
+                        var hh = process.StandardOutput;
+                        if (!hh.EndOfStream)
+                        {
+                            outLine = hh.ReadLine();
+                            // Any line returned counts as a response, so true is returned even
+                            // when parsing reported an error. ParceOutLine may also throw on a bad
+                            // format, which the outer catch turns into false.
+                            if (outLine != null)
+                            {
+                                sucess = ParceOutLine();
+                                return true;
+                            }
+                        }
+                        try
+                        {
+                            process.Kill();
+                        }
+                        catch(Exception zz) {
+                            Debug.WriteLine(zz.Message);
+                        }
+                        try
+                        {
+                            process.Close();
+                        }
+                        catch (Exception zz)
+                        {
+                            Debug.WriteLine(zz.Message);
+                        }
+                        // sucess is a field and is never reset in this method, so a true value
+                        // from an earlier run can make this branch succeed.
+                        if (sucess)
+                        {
+                            return true;
+                        }
+                        else
+                        {
+                            ErrorMessage = "Exe not have response";
+                            return false;
+                        }
+                    }
+                    else
+                    {
+                        ErrorMessage = "Exe Process is null";
+                        return false;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorMessage = ex.Message;
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Expected format: "0;point,status,weight;...". For example, "0;3,0,1250" gives point 3, a
+        /// successful read, and 1250 kg. A non-zero first field means the second field is the error
+        /// text.
+        /// </summary>
+        private bool ParceOutLine()
+        {
+            string[] lines = outLine.Split(';');
+            Result = Convert.ToInt32(lines[0]);
+            if (Result == 0) //Значит все ок
+            {
+                for (int i = 1; i < lines.Length; i++)
+                {
+                    var dd = lines[i].Split(',');
+                    int sucess = Convert.ToInt32(dd[1]);
+                    Results.Add(new PainoTieto()
+                    {
+                        PointNumber = Convert.ToInt32(dd[0]),
+                        kg = true,
+                        Sucess = sucess == 0,
+                        Step = 1,
+                        Weight = Convert.ToInt32(dd[2])
+                    });
+                }
+                return true;
+            }
+            else//Ошибка
+            {
+
+                ErrorMessage = lines[1];
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Assumes a running process and shares its state with PreWeigh; nothing shown here
+        /// subscribes it.
+        /// </summary>
+        private void ExeProcess_OutputDataReceived(object sender, DataReceivedEventArgs e)
+        {
+            sucess = true;
+            outLine = e.Data;
+            ParceOutLine();
+        }
+
+        /// <summary>
+        /// Points with no matching result in the last run are left unchanged.
+        /// </summary>
+        public override void Work(WeighingPoint point)
+        {
+            var rr = Results.FirstOrDefault(a => a.PointNumber == point.WorkNumber);
+            if (rr != null)
+            {
+                point.ResultModel = rr;
+                point.Sucess = rr.Sucess;
+            }
+        }
+
+        /// <summary>
+        /// StopBits.One and StopBits.Two both map to 1. Any other value maps to 2.
+        /// </summary>
+        public override void UpdateComPortSettings(ConnectSettingsData set)
+        {
+            int stop = set.StopBit == System.IO.Ports.StopBits.One ? 1 : (set.StopBit == System.IO.Ports.StopBits.Two) ? 1 : 2;
+            this.Settings = $"{set.ComPort.ToUpper()} {set.Bod}  {set.DataBit} {set.Parity} {stop}";
+        }
+
+        public override void End()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Newtonsoft.Json;
+
+namespace Scales.Models
+{
+    public class WorkSpaceModel
+    {
+        /// <summary>
+        /// Папка
+        /// </summary>
+        [JsonProperty("workspace")]
+        public string Path { get; set; }
+
+        public string GetDataBasePath(string dbFileName)
+        {
+            return Path + dbFileName;
+        }
+    }
+}

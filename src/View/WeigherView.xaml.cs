@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Scales.View
+{
+    /// <summary>
+    /// Interaction logic for WeigherView.xaml
+    /// </summary>
+    public partial class WeigherView : UserControl
+    {
+        public WeigherView()
+        {
+            // Builds the control from its XAML; this must come before touching any named child.
+            this.InitializeComponent();
+        }
+    }
+}

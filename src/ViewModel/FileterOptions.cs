@@ -1,0 +1,6 @@
+namespace Scales.ViewModel
+{
+    public class FileterOptions
+    {
+    }
+}

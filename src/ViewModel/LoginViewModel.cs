@@ -1,0 +1,240 @@
+using GalaSoft.MvvmLight.Command;
+using Scales.DataBase;
+using Scales.Entity;
+using Scales.Manager;
+using Scales.Models;
+using Scales.UpdateManager;
+using Scales.View;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace Scales.ViewModel
+{
+    public class LoginViewModel : DataBaseViewModel
+    {
+        private string _newLogin;
+        public const string ChoseLoginText = "Выберите пользователя";
+        private List<UserModel> _users;
+        private ICommand _loginCommand;
+        private WorkspaceSelectorWindow _workspaceSelectorWindow;
+        private ICommand _closeCommand;
+        private int? _selectedUserId;
+        private IUserSaveSafe _userSafe;
+        private UsersManagement usersManagement;
+        private const string PreAdminUserPassword = "PRE_ADMIN_PASSWORD";
+        private bool _isUserSelected;
+        private UpdateWindow updateWindow;
+
+        public LoginViewModel(IDataBase dbm, IUserSaveSafe userSafe, IUpdateManager manager) : base(dbm)
+        {
+            try
+            {
+
+                AppSettingsModel = _dbm.GetAppSettingsModel();
+                _userSafe = userSafe;
+                SelectedUserId = AppSettingsModel.LastLoginUserId;
+                if (manager.UpdateCondidat == null)
+                {
+                    manager.NewversionEvent += Manager_NewversionEvent;
+                }
+                else
+                {
+                    ShowUpdateWindow();
+                }
+                Console.WriteLine("Create LoginView");
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        public string NewLogin
+        {
+            get
+            {
+                return _newLogin;
+            }
+            set
+            {
+                _newLogin = value;
+                OnPropertyChanged(nameof(NewLogin));
+            }
+        }
+
+        protected override void OnPropertyChanged(string propertyName)
+        {
+            switch (propertyName)
+            {
+                case nameof(NewLogin):
+                    if (string.IsNullOrWhiteSpace(_newLogin))
+                    {
+                        NewLogin = ChoseLoginText;
+                        break;
+                    }
+                    else
+                    {
+                        if (IsSuperUserLogin(_newLogin))
+                        {
+                            IsUserSelected = true;
+                        }
+                    }
+
+                    break;
+                default:
+                    break;
+            }
+            base.OnPropertyChanged(propertyName);
+        }
+
+        private bool IsSuperUserLogin(string newLogin)
+        {
+            return newLogin.Trim() == "SuperAdmin";
+        }
+
+        private void Manager_NewversionEvent(AppVersion obj)
+        {
+            ShowUpdateWindow();
+        }
+
+        private void ShowUpdateWindow()
+        {
+            updateWindow = new UpdateWindow();
+            updateWindow.Show();
+        }
+
+        public List<UserModel> Users => GetUsers();
+
+        public List<UserModel> GetUsers()
+        {
+            if (_users == null)
+                _users = _dbm.GetUsers();
+            if (_users.Count == 0)
+            {
+                usersManagement = new UsersManagement();
+                usersManagement.Closed += (o, e) =>
+                {
+                    OnPropertyChanged(nameof(Users));
+                };
+                usersManagement.Show();
+            }
+            return _users;
+        }
+
+        public AppSettingsModel AppSettingsModel { get; set; }
+
+        public int? SelectedUserId
+        {
+            get { return _selectedUserId; }
+            set
+            {
+                _selectedUserId = value;
+                IsUserSelected = SelectedUserId.HasValue;
+            }
+        }
+
+        public ICommand Login => _loginCommand ?? (_loginCommand =
+                        new Wpf.ExceptionHandlingRelayCommand<Window>(LoginCommand));
+
+        private void LoginCommand(Window window)
+        {
+            PasswordBox passwordBox = (PasswordBox)window.FindName("PasswordBox");
+            var pass = passwordBox.Password;
+            if (pass != null && pass == "SUPER_ADMIN_PASSWORD" && IsSuperUserLogin(NewLogin))
+            {
+                new UsersManagement().Show();
+                return;
+            }
+
+            if (pass != null)
+            {
+                UserModel selectedUser = Users.First(t => SelectedUserId == t.Id);
+                if (selectedUser.Password == pass.Md5Hash())
+                {
+                    _userSafe.User = selectedUser;
+                    try
+                    {
+                        IsUserSelected = false;
+                        WorkView workViewWindow = new WorkView();
+
+                        workViewWindow
+                            .Activated += ((WorkViewModel)workViewWindow.DataContext).Activated;
+                        workViewWindow.Show();
+                        AppSettingsModel.LastLoginUserId = SelectedUserId;
+                        _dbm.SaveAppSettings(AppSettingsModel);
+                        window.Close();
+                    }
+                    catch (Exception e)
+                    {
+
+                        throw;
+                    }
+
+                }
+                else
+                {
+                    MessageBox.Show("Не верный пароль!");
+                    passwordBox.Password = "";
+                }
+            }
+        }
+
+        private ICommand _settingCommand = null;
+
+        public ICommand SettingCommand => _settingCommand ??
+                  (_settingCommand = new Wpf.ExceptionHandlingRelayCommand(SettingWindowOpen));
+
+        /// <summary>
+        /// Окно выбора директории
+        /// </summary>
+        private void SettingWindowOpen()
+        {
+            if (_workspaceSelectorWindow == null)
+            {
+                _workspaceSelectorWindow = new WorkspaceSelectorWindow();
+                _workspaceSelectorWindow.Show();
+            }
+            else
+            {
+
+                _workspaceSelectorWindow.Activate();
+            }
+        }
+
+        private static string PreAdminUserPasswordHash
+            => PreAdminUserPassword.Md5Hash();
+
+        public ICommand Close => _closeCommand ?? (_closeCommand =
+            new Wpf.ExceptionHandlingRelayCommand<Window>(CloseCommand));
+
+        public bool IsUserSelected
+        {
+            get { return _isUserSelected; }
+            set
+            {
+                _isUserSelected = value;
+                OnPropertyChanged(nameof(IsUserSelected));
+            }
+        }
+
+        private void CloseCommand(Window window)
+        {
+            MessageBoxResult dialogResult = MessageBox.Show("Вы уверены?", "Закрыть программу", MessageBoxButton.YesNo);
+            if (dialogResult == MessageBoxResult.Yes)
+            {
+                window?.Close();
+            }
+        }
+
+        public void Activated(object sender, EventArgs eventArgs)
+        {
+            if (_workspaceSelectorWindow != null)
+            {
+                _workspaceSelectorWindow.Activate();
+            }
+        }
+    }
+}

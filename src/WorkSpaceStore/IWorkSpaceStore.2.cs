@@ -1,0 +1,6 @@
+using Scales.DataBase;
+using Scales.Models;
+
+namespace Scales.WorkSpaceStore
+{
+}
