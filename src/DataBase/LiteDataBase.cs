@@ -739,7 +739,7 @@ namespace Scales.DataBase
             {
                 if (scale.WorkNumber != null)
                 {
-                    var scales = new Scales
+                    var scales = new LiteEntity.Scales
                                  {
                                      Deleted = false,
                                      FactoryNumber = scale.FactoryNumber,
@@ -1397,7 +1397,7 @@ namespace Scales.DataBase
                                   Excess = weighingOptions.Excess,
                                   ExcessPersent = weighingOptions.ExcessPersent,
                                   Overload = weighingOptions.AxisOptions.Any(a => a.Overweight) || weighingOptions.Overweight ? Settings.Yes : Settings.No,
-                                  DistanceBetweenAxles = new ObservableCollection<float>(weighingOptions.AxisOptions.Select(a => a.Distance).Take(weighingOptions.AxisOptions.Count - 1)),
+                                  DistanceBetweenAxles = new ObservableCollection<float>(weighingOptions.AxisOptions.Select(a => (float)a.Distance).Take(weighingOptions.AxisOptions.Count - 1)),
                                   ActualMassList = new ObservableCollection<int>(weighingOptions.AxisOptions.Select(a => a.ActualMass)),
                                   ActualWeightWithErrorList = new ObservableCollection<int>(weighingOptions.AxisOptions.Select(a => a.ActualMassWithError)),
                                   ErrorMeasurementList = new ObservableCollection<int>(weighingOptions.AxisOptions.Select(a => a.ErrorMeasurement)),

@@ -4,7 +4,8 @@ namespace Scales.LiteEntity
 {
     public class SqlDataBase : SqLiteDataBase
     {
-        public SqlDataBase(string connString) : base()
+        public SqlDataBase(string connString)
+            : base($"metadata=res://*/LiteEntity.SqLite.csdl|res://*/LiteEntity.SqLite.ssdl|res://*/LiteEntity.SqLite.msl;provider=System.Data.SQLite.EF6;provider connection string='{connString}'")
         {
 
         }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System.Threading;
 using Scales.DataBase;
-using Scales.Domain.Models;
+using Scales.Models;
 using Scales.ViewModel;
 using Scales.Entity;
 
@@ -61,7 +61,7 @@ namespace Scales.Manager
         AbstractWeighTool GetWTool()
         {
             if (_db.GetAppSettingsModel().IsEmulationMode
-                && _self.User.Role == (long)UserRoleType.ROOT)
+                && _self.User.Role == (long)UserRoles.Admin)
             {
                 return demoTool;
             }

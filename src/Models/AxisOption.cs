@@ -1,5 +1,4 @@
 using System;
-using Scales.Helpers;
 
 namespace Scales.Models
 {

@@ -1,5 +1,4 @@
 using System;
-using Scales.Settings;
 
 namespace Scales.Models
 {

@@ -12,7 +12,7 @@ namespace Scales.Models
 
         public string GetDataBasePath(string dbFileName)
         {
-            return Path + dbFileName;
+            return System.IO.Path.Combine(Path, dbFileName);
         }
     }
 }

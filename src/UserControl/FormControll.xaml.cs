@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Scales.UIDevice;
-using Scales.Model;
-using Scales.Service;
 using System.Windows.Media.Animation;
 using GalaSoft.MvvmLight.Command;
 

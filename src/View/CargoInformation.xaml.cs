@@ -7,7 +7,7 @@ namespace Scales.View
     /// <summary>
     /// Interaction logic for CargoInformation.xaml
     /// </summary>
-    public partial class CargoInformation : UserControl
+    public partial class CargoInformation : System.Windows.Controls.UserControl
     {
         public CargoInformation()
         {

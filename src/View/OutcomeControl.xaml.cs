@@ -6,7 +6,7 @@ namespace Scales.View
     /// <summary>
     /// Interaction logic for OutcomeControl.xaml
     /// </summary>
-    public partial class OutcomeControl : UserControl
+    public partial class OutcomeControl : System.Windows.Controls.UserControl
     {
         /// <summary>
         /// Loads OutcomeControl.xaml; anything added here that uses named elements must follow this

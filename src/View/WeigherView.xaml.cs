@@ -6,7 +6,7 @@ namespace Scales.View
     /// <summary>
     /// Interaction logic for WeigherView.xaml
     /// </summary>
-    public partial class WeigherView : UserControl
+    public partial class WeigherView : System.Windows.Controls.UserControl
     {
         public WeigherView()
         {

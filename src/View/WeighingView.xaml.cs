@@ -6,7 +6,7 @@ namespace Scales.View
     /// <summary>
     /// Interaction logic for WeighingView.xaml
     /// </summary>
-    public partial class WeighingView : UserControl
+    public partial class WeighingView : System.Windows.Controls.UserControl
     {
         public WeighingView()
         {

@@ -7,7 +7,7 @@ namespace Scales.View
     /// <summary>
     /// Interaction logic for WeightReportPanelView.xaml
     /// </summary>
-    public partial class WeightReportPanelView : UserControl
+    public partial class WeightReportPanelView : System.Windows.Controls.UserControl
     {
         public WeightReportPanelView()
         {

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Threading;
 using Scales.DataBase;
-using Scales.Properties;
 using Scales.Wpf;
 
 namespace Scales.ViewModel

@@ -4,8 +4,8 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Scales.Annotations;
 using Scales.Manager;
+using Scales.Models;
 using Scales.View;
 using Scales.WPFControl;
 

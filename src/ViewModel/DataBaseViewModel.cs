@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using GalaSoft.MvvmLight;
 using Scales.DataBase;
 using System.Windows.Input;
@@ -23,7 +24,7 @@ namespace Scales.ViewModel
             _dbm = dbm;
         }
 
-        protected virtual void OnPropertyChanged(string propertyName)
+        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             RaisePropertyChanged(propertyName);
         }

@@ -7,7 +7,7 @@ using System.Collections.ObjectModel;
 using GalaSoft.MvvmLight;
 using Scales.Manager;
 using Scales.Models;
-using Scales.Printing;
+using Scales.Printer;
 using Scales.ScalesMath;
 using Scales.Wpf;
 using Scales.DataBase;
@@ -367,9 +367,8 @@ namespace Scales.ViewModel
 
             AsixContexts = new ObservableCollection<AxisViewModel>(axisViewModels);
 
-            // Tatarstan uses its own distance format. The label in DistanceLabel switches between
-            // metres and millimetres on the same setting.
-            var distnceFormat = _options.RegionSelected == RegionType.Tatarstan ? DistanceFormat.Calteren : DistanceFormat.General;
+            // Tatarstan takes distances in metres, the other regions in millimetres, as DistanceLabel shows.
+            var distnceFormat = _options.RegionSelected == RegionType.Tatarstan ? DistanceFormat.Meters : DistanceFormat.Millimeters;
             List<AsixDistance> asixDistance = _options.AxisOptions.Select((a,i) => new AsixDistance(i, distnceFormat, a.Distance){ Enable = true }).ToList();
             asixDistance.ForEach(a => a.PropertyChanged += UpdateAxisDistance);
 
@@ -461,7 +460,7 @@ namespace Scales.ViewModel
             }
 
             var globalSettings = _dbm.GetGlobalSettings();
-            var distnceFormat = globalSettings.RegionSelected == RegionType.Tatarstan ? DistanceFormat.Calteren : DistanceFormat.General;
+            var distnceFormat = globalSettings.RegionSelected == RegionType.Tatarstan ? DistanceFormat.Meters : DistanceFormat.Millimeters;
             List<AsixDistance> asixDistance = Enumerable.Range(0, 13).Select((a,i) => new AsixDistance(i, distnceFormat,0){ Enable = true }).ToList();
             asixDistance.ForEach(a => a.PropertyChanged += UpdateAxisDistance);
             if (AsixDistance == null)
@@ -903,6 +902,7 @@ namespace Scales.ViewModel
             if (!string.IsNullOrWhiteSpace(regMark))
             {
                 TractorAutoCompleteModel = _dbm.GetTruckAutoComplete(regMark);
+                OnPropertyChanged(nameof(TractorAutoCompleteModel));
 
                 TractorAutoCompleteVisibility = TractorAutoCompleteModel == null ? Visibility.Hidden : Visibility.Visible;
             }
@@ -914,6 +914,7 @@ namespace Scales.ViewModel
             if (!string.IsNullOrWhiteSpace(regMark))
             {
                 TrailerAutoCompleteModel = _dbm.GetTrailerAutoComplete(regMark);
+                OnPropertyChanged(nameof(TrailerAutoCompleteModel));
 
                 TrailerAutoCompleteVisibility = TrailerAutoCompleteModel == null ? Visibility.Hidden : Visibility.Visible;
             }

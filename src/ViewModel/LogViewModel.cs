@@ -4,16 +4,13 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using Scales.Collections;
 using Scales.DataBase;
 using Scales.Entity;
 using Scales.ExportDataManager;
 using Scales.Models;
 using Scales.Printer;
-using Scales.PropertyChanged;
 using Scales.ScalesMath;
 using Scales.View;
-using Scales.WeightDevice;
 using Scales.Wpf;
 
 namespace Scales.ViewModel
@@ -108,6 +105,7 @@ namespace Scales.ViewModel
             {
                 _LogSelectedItem = value;
                 OnPropertyChanged("LogSelectedItem");               
+                OnPropertyChanged("ReportHmtl");
             }
         }
 

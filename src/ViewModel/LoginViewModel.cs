@@ -117,6 +117,7 @@ namespace Scales.ViewModel
                 usersManagement = new UsersManagement();
                 usersManagement.Closed += (o, e) =>
                 {
+                    _users = null;
                     OnPropertyChanged(nameof(Users));
                 };
                 usersManagement.Show();
@@ -162,6 +163,7 @@ namespace Scales.ViewModel
 
                         workViewWindow
                             .Activated += ((WorkViewModel)workViewWindow.DataContext).Activated;
+                        workViewWindow.Closing += ((WorkViewModel)workViewWindow.DataContext).OnWindowClosing;
                         workViewWindow.Show();
                         AppSettingsModel.LastLoginUserId = SelectedUserId;
                         _dbm.SaveAppSettings(AppSettingsModel);

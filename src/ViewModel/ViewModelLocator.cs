@@ -2,7 +2,7 @@ using System;
 using System.Windows.Input;
 using Scales.Wpf;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Scales.DataBase;
 using Scales.Entity;
 using Scales.Manager;

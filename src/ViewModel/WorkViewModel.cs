@@ -12,7 +12,6 @@ using Scales.DataBase;
 using System.Windows.Media;
 using Scales.Wpf;
 using Scales.Models;
-using Scales.Manager.Exceptions;
 using System.Windows;
 
 namespace Scales.ViewModel {
@@ -824,8 +823,8 @@ namespace Scales.ViewModel {
 				GlobalSettingsWindow = null;
 				var globalSetting = _dbm.GetGlobalSettings();
 				Form.UpdateGlobalSettings(globalSetting);
-				// The United States region uses miles; every other region uses feet.
-				var distanceFormat = globalSetting.RegionSelected == Region.UnitedStates ? DistanceFormat.Mile : DistanceFormat.Foot;
+				// Tatarstan takes distances in metres, every other region in millimetres.
+				var distanceFormat = globalSetting.RegionSelected == RegionType.Tatarstan ? DistanceFormat.Meters : DistanceFormat.Millimeters;
 				foreach (var item in Form.AsixDistance) {
 					item.DistanceFormat = distanceFormat;
 				}

@@ -47,6 +47,7 @@ namespace Scales.WorkSpaceStore
         {
            
             File.WriteAllText(WorkSpacePropertyFileName,JsonConvert.SerializeObject(workSpace));
+            Change?.Invoke();
         }
 
         public Action Change { get; set; }

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Scales
+{
+    public partial class App : Application
+    {
+    }
+}

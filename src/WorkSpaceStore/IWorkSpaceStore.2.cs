@@ -1,6 +1,0 @@
-using Scales.DataBase;
-using Scales.Models;
-
-namespace Scales.WorkSpaceStore
-{
-}
