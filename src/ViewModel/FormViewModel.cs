@@ -1582,6 +1582,7 @@ namespace Scales.ViewModel
             _autoCompleteProvider.UpdateAllAutoComplete();
             OnPropertyChanged("WeightNumber");
             NotSaved = false;
+            UpdateLogList?.Invoke();
         }
 
         TrailerAutoComplete GetAutoCompleteTrailer()

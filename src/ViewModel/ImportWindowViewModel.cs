@@ -139,6 +139,7 @@ namespace Scales.ViewModel
             // The import button stays off after completion, so importing again requires choosing a
             // file again.
             ImportBtnEnable = false;
+            import?.Invoke();
             System.Windows.MessageBox.Show(sucess ? "Успешно импортировано" : "Неверный формат файла");
         }
     }
