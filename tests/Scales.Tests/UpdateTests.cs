@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Newtonsoft.Json;
 using Scales.UpdateManager;
@@ -9,8 +10,9 @@ namespace Scales.Tests
 {
     public class UpdateTests
     {
-        // The update list's disk path under the folder that App.config names for the disk stand-in.
-        private const string VersionFile = "Disk/Приложения/DordeRen/version.json";
+        // The update list's disk path, as UpdateManager names it, under the folder that App.config names for the disk stand-in.
+        private static readonly string VersionFile = "Disk" + typeof(UpdateManager.UpdateManager)
+            .GetField("versionFilePath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
         private static readonly int Build = typeof(UpdateManager.UpdateManager).Assembly.GetName().Version.Build;
 
