@@ -13,6 +13,20 @@ namespace Scales.DataBase
         {
             return String.Format("{0} {1}", DriverName, DriverLicenseNumber);
         }
+
+        /// <summary>
+        /// Equal by DriverLicenseNumber, the text that the licence list shows, so that a chosen licence
+        /// stays chosen when the list is read again after a save.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            return obj is AutoCompleteDriverLicenseNumber other && other.DriverLicenseNumber == DriverLicenseNumber;
+        }
+
+        public override int GetHashCode()
+        {
+            return DriverLicenseNumber?.GetHashCode() ?? 0;
+        }
         public long Id { get; set; }
     }
 }

@@ -13,5 +13,19 @@ namespace Scales.DataBase
         {
             return String.Format("{0} {1}", Name, Address);
         }
+
+        /// <summary>
+        /// Equal by Name, the text that the owner lists show, so that a chosen owner stays chosen when
+        /// the lists are read again after a save.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            return obj is AutoCompleteOwner other && other.Name == Name;
+        }
+
+        public override int GetHashCode()
+        {
+            return Name?.GetHashCode() ?? 0;
+        }
     }
 }

@@ -104,7 +104,7 @@ namespace Scales.DataBase {
         /// a fresh query, so the lists are refreshed from the store.
         /// </summary>
         public void UpdateAllAutoComplete() {
-            foreach(var prop in new[]{"DriverNameOptions","TracktorRegMarkOptions","TrailerRegMarkOptions","TruckOwnerOptions","DriverLicenseNumberOptions","TruckBrandOptions","TrailerOwnerOptions"}) {
+            foreach(var prop in new[]{"DriverNameOptions","TracktorRegMarkOptions","TrailerRegMarkOptions","TruckOwnerOptions","DriverLicenseNumberOptions","TruckBrandOptions","TrailerOwnerOptions","TrailerBrandOptions","TruckBrandValuesOptions","TruckModelValuesOptions","TrailerBrandValuesOptions","TrailerModelValuesOptions"}) {
                 RaisePropertyChanged(prop);
             }
         }

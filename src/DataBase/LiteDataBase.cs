@@ -1207,6 +1207,7 @@ namespace Scales.DataBase
                                   RegionSelected = globalSettings.RegionSelected,
                                   WeigherName = GetSettingString("WeigherName") ?? user.Login,
                                   WeigherPlace = GetSettingString("WeigherPlace"),
+                                  WeigherPlaceOwner = GetSettingString("WeigherPlaceOwner"),
                                   PaymentOptions = globalSettings.PaymentOptions
                               };
                 weighings.WeighingOptions = JsonConvert.SerializeObject(options);
@@ -1435,7 +1436,7 @@ namespace Scales.DataBase
                                            {
                                                ExportOptions = model,
                                                Installation = instanceModel,
-                                               Weighings = db.Weighings.Where(a=>a.WeighingsDate >= model.FromDate && a.WeighingsDate < model.ToDate).Select(a => new WeighingExportModel()
+                                               Weighings = db.Weighings.Where(a=>a.WeighingsDate >= model.FromDate && a.WeighingsDate <= model.ToDate).Select(a => new WeighingExportModel()
                                                                                                                    {
                                                                                                                        WorkSpaceId = a.WorkSpaceId,
                                                                                                                        WeighingOptions = a.WeighingOptions,

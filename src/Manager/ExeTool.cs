@@ -61,13 +61,13 @@ namespace Scales.Manager
                         if (!hh.EndOfStream)
                         {
                             outLine = hh.ReadLine();
-                            // Any line returned counts as a response, so true is returned even
-                            // when parsing reported an error. ParceOutLine may also throw on a bad
-                            // format, which the outer catch turns into false.
+                            // A line with a non-zero code gives false with the driver's message.
+                            // ParceOutLine may also throw on a bad format, which the outer catch
+                            // turns into false.
                             if (outLine != null)
                             {
                                 sucess = ParceOutLine();
-                                return true;
+                                return sucess;
                             }
                         }
                         try

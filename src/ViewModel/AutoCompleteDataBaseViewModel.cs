@@ -65,12 +65,12 @@ namespace Scales.ViewModel
             }
         }
         /// <summary>
-        /// Deletes from the database first and then from the visible list. AllItems keeps the item,
-        /// so a later search that rebuilds Items can show it again.
+        /// Deletes from the database first and then from the lists.
         /// </summary>
         private void RemoveAction()
         {
             RemoveItem(SelectedItem);
+            AllItems.Remove(SelectedItem);
             Items.Remove(SelectedItem);
             SelectedItem = default(T);
         }

@@ -394,15 +394,15 @@ namespace Scales.ViewModel
             // PermissibleStandard here therefore does not write back into the options or trigger
             // the math.
             OnChangeSpecialRecolution(_options.IsSpecialResolutionEnable);
+            // A weighing saved before any axis count was set has both counts at zero. In that case
+            // the visibility and type of the axes are left at the AxisSettings defaults. This also
+            // runs before the handlers are attached, so the stored results are not recomputed.
+            if (_options.TrailerAxisCount + _options.TruckAxisCount != 0) SetAxisCount(_options.TruckAxisCount, _options.TrailerAxisCount);
             asixSettings.ForEach(a =>
             {
                 a.PropertyChanged += UpdateAxisSettings;
             });
 
-
-            // A weighing saved before any axis count was set has both counts at zero. In that case
-            // the visibility and type of the axes are left at the AxisSettings defaults.
-            if (_options.TrailerAxisCount + _options.TruckAxisCount != 0) SetAxisCount(_options.TruckAxisCount, _options.TrailerAxisCount);
 
             UpdateAllProperties();
         }
@@ -768,6 +768,8 @@ namespace Scales.ViewModel
                 // Convert.ToInt32 throws on text that is not a number. A null value gives 0.
                 _options.PermissibleStandardAvailabilityPermits = Convert.ToInt32(value);
                 OnPropertyChanged("SpecialResolutionNorm");
+                CallMath();
+                UpdateAxisLimitsView();
             }
         }
 
@@ -1211,6 +1213,9 @@ namespace Scales.ViewModel
             OnPropertyChanged("SpecialResolutionIssueDate");
             OnPropertyChanged("SpecialResolutionNorm");
             OnPropertyChanged("WeightSumm");
+            OnPropertyChanged(nameof(WeightSummText));
+            OnPropertyChanged(nameof(WeigherPlaceOwner));
+            OnPropertyChanged(nameof(CargoVectorCaption));
             OnPropertyChanged("DriverName");
             OnPropertyChanged("DriverLicenseNumber");
             OnPropertyChanged("TruckOwner");
@@ -1308,10 +1313,10 @@ namespace Scales.ViewModel
         {
             if (AddRoadWindow == null)
             {
-                AddRoadWindow = new View.RoadTypeList { DataContext = Self };
                 AllDataBaseSection = _dbm.GetAllRoadSections();
                 DataBaseRoadSections = new ObservableCollection<RoadSectionModel>(AllDataBaseSection);
                 _newRoadSection = new RoadSectionModel();
+                AddRoadWindow = new View.RoadTypeList { DataContext = Self };
                 AddRoadWindow.Closed += (o, e) =>
                 {
                     _newRoadSection = null;
@@ -1368,6 +1373,7 @@ namespace Scales.ViewModel
 
         private void DoubleClickDataBaseSection()
         {
+            _options.RoadSections.Add(DataBaseSelectedRoadSection);
             AddRoadSetion(DataBaseSelectedRoadSection);
         }
 
@@ -1387,8 +1393,8 @@ namespace Scales.ViewModel
         }
 
         /// <summary>
-        /// FullDistance is summed from the options list, not from RoadSections. A section added by
-        /// double click goes only into RoadSections, so its length is not counted.
+        /// FullDistance is summed from the options list, not from RoadSections, so callers add the
+        /// section to the options first.
         /// </summary>
         private void AddRoadSetion(RoadSectionModel model)
         {
@@ -1405,6 +1411,7 @@ namespace Scales.ViewModel
             {
                 _options.RoadSections.Remove(SelectedRoadSection);
                 RoadSections.Remove(SelectedRoadSection);
+                _options.FullDistance = _options.RoadSections.Sum(a => a.Length);
                 OnPropertyChanged(nameof(RoadSectionsText));
             }
         }
@@ -1558,7 +1565,8 @@ namespace Scales.ViewModel
                 point.Scales = scales.Single(a => a.WorkNumber == point.WorkNumber);
             }
 
-            _options.AxisResults = results;
+            // The log's form shows no axes: its stored points stay.
+            if (results.Count > 0) _options.AxisResults = results;
             _options.BorderIndex = BorderIndex;
             _dbm.SaveOptions(Weighing.Id, _options, save);
 
@@ -1659,6 +1667,11 @@ namespace Scales.ViewModel
             _options.OrganizationName = gs.OrganizationName;
             _options.OrganizationAddress = gs.OrganizationAddress;
             _options.SpvkOrPpvk = gs.SpvkOrPpvk == 0 ? "СПВК" : "ППВК";
+            _options.SPVK = gs.SPVK;
+            _options.RouletteNumber = gs.RouletteNumber;
+            _options.RouletteVereficationNumber = gs.RouletteVereficationNumber;
+            _options.RouletteVereficationDate = gs.RouletteVerificationDate;
+            _options.RouletteVereficationEndDate = gs.RouletteVerificationEndDate;
         }
 
         public void SetAxisCount(int truckAxisCount, int trailerAxisCount)

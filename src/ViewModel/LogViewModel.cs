@@ -72,7 +72,7 @@ namespace Scales.ViewModel
         public void UpdateLogList()
         {
             _totalRowsCount = _dbm.GetWeighingsCount(FileterOptions);
-            PageCountInt = _totalRowsCount / CountInPage;
+            PageCountInt = _totalRowsCount / CountInPage + 1;
             List<WeightLabels> weighingsLog = _dbm.GetWeighingsLog(FileterOptions, CountInPage * _pageIndex, CountInPage);
             PageItems = new ObservableCollection<WeightLabels>(weighingsLog);
             ShowList = PageItems.Count > 0;
@@ -133,6 +133,7 @@ namespace Scales.ViewModel
         {
             var weighing = _dbm.GetWeighing(id);
             var logFormUserViewModel = new FormViewModel(_dbm, _math, weighing,_saveSafe, autoCompleteProvider);
+            logFormUserViewModel.UpdateLogList += UpdateLogList;
             logFormUser = new LogFormViewWindow
             {
                 DataContext = logFormUserViewModel,
@@ -213,7 +214,7 @@ namespace Scales.ViewModel
         private void ToEnd()
 
         {
-            _pageIndex = _totalRowsCount / CountInPage - 1;
+            _pageIndex = _totalRowsCount / CountInPage;
             UpdatePage();
         }
 
@@ -233,7 +234,7 @@ namespace Scales.ViewModel
             if (updateCount)
             {
                 _totalRowsCount = _dbm.GetWeighingsCount(FileterOptions);
-                PageCountInt = _totalRowsCount / CountInPage;
+                PageCountInt = _totalRowsCount / CountInPage + 1;
             }
 
             OnPropertyChanged("PageNumber");

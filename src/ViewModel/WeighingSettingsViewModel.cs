@@ -179,7 +179,7 @@ namespace Scales.ViewModel
 
         private void OnWindowActivate()
         {
-            _addScalesWindow.Focus();
+            _addScalesWindow?.Focus();
 
         }
 

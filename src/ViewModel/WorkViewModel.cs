@@ -357,6 +357,7 @@ namespace Scales.ViewModel {
 			}
 
 			_emulationWindow = new EmulationWindow();
+			((EmulationViewModel)_emulationWindow.DataContext).Activate();
 			_emulationWindow.Closed += (a, b) => {
 				_emulationWindow = null;
 			};
@@ -403,7 +404,7 @@ namespace Scales.ViewModel {
 					// AxisCount - 1.
 					for (var i = Form.StartAsixIndex; i < Form.StartAsixIndex + AxisCount; i++) {
 						var axis = axises[i];
-						if (!axis.WithNumbers && !axis.AxisResultValid) {
+						if (!axis.AxisResultValid) {
 							if (axis.ShowAxis && axis.WithNumbers) {
 								axis.BottomLabelColor = new SolidColorBrush(System.Drawing.Color.Red.ToMediaColor());
 								axis.TopLabelColor = new SolidColorBrush(System.Drawing.Color.Red.ToMediaColor());
@@ -828,6 +829,7 @@ namespace Scales.ViewModel {
 				foreach (var item in Form.AsixDistance) {
 					item.DistanceFormat = distanceFormat;
 				}
+				Form.RaisePropertyChanged(nameof(FormViewModel.DistanceLabel));
 			};
 			GlobalSettingsWindow.Show();
 

@@ -75,6 +75,8 @@ namespace Scales.Tests
                 vm.SelectedItem = vm.Items[0];
                 vm.RemoveCommand.Execute(null);
                 Assert.Equal("А002АА22", db.GetTruckAutoComplete().Single().TruckRegMark);
+                vm.SearchText = "А";
+                Assert.Equal("А002АА22", vm.Items.Single().TruckRegMark);
             }
         }
 

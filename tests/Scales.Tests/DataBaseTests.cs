@@ -107,7 +107,9 @@ namespace Scales.Tests
                 Assert.Equal(("ООО Дорога", "ППВК", admin.Login), (options.OrganizationName, options.SpvkOrPpvk, options.WeigherName));
 
                 db.SaveValue("WeigherName", "Иванов");
-                Assert.Equal("Иванов", db.GetNewWeighing(admin).WeighingOptions.WeigherName);
+                db.SaveValue("WeigherPlaceOwner", "ГКУ Дороги");
+                var next = db.GetNewWeighing(admin).WeighingOptions;
+                Assert.Equal(("Иванов", "ГКУ Дороги"), (next.WeigherName, next.WeigherPlaceOwner));
             }
         }
 

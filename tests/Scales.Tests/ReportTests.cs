@@ -92,7 +92,9 @@ namespace Scales.Tests
                 var safe = new SaveSafe();
                 var db = new LiteDataBase(store, safe);
                 SaveWeighing(db, "А001АА22");
-                var range = new WeighingExportOptionModel { FromDate = DateTime.Today.AddDays(-1), ToDate = DateTime.Today.AddDays(1) };
+                // The export window's default range: from the first weighing to the last.
+                var dates = db.GetExportMaxMinDates();
+                var range = new WeighingExportOptionModel { FromDate = dates.MinDate, ToDate = dates.MaxDate };
                 new ExportImportManager().Export("log.scaledb", ExportImportDataType.Weighing, db.ExportModel(range, safe.InstanceModel));
                 store.SaveWorkSpace(new WorkSpaceModel { Path = "./Other/" });
                 var user = db.GetUsers()[0];

@@ -95,6 +95,18 @@ namespace Scales.Tests
         }
 
         [DbFact]
+        public void DriverFailureReportsItsMessage()
+        {
+            using (new TestFolder())
+            {
+                var safe = Safe(UserRoles.Manager);
+                var end = Weigh(safe, NewDataBase(safe));
+                Assert.Equal(EndEventResult.Error, end.Result);
+                Assert.StartsWith("Нет файла весов", end.Message);
+            }
+        }
+
+        [DbFact]
         public void EmulationGivesAdminTheDemoWeights()
         {
             using (new TestFolder())
