@@ -46,6 +46,8 @@ namespace Scales.DataBase
             _safe = safe;
             _workSpaceStore.Change = () =>
                                      {
+                                         _appSettingsModel = null;
+                                         _globalSettings = null;
                                          safe.WorkSpace.InstanceId = InitDataBaseFile();
                                      };
             _safe.WorkSpace.InstanceId = InitDataBaseFile();
@@ -1100,10 +1102,10 @@ namespace Scales.DataBase
         {
             using (var db = new SqlDataBase(GetConnectionString()))
             {
-                var lits = db.AutoCompeteDriver.FirstOrDefault(a => a.Id == selectedItem.Id);
-                if (lits != null)
+                var lits = db.AutoCompeteDriver.Where(a => a.DriverName == selectedItem.DriverName && a.DriverLicenseNumber == selectedItem.DriverLicenseNumber).ToList();
+                if (lits.Any())
                 {
-                    db.AutoCompeteDriver.Remove(lits);
+                    db.AutoCompeteDriver.RemoveRange(lits);
                     db.SaveChanges();
                 }
             }

@@ -43,9 +43,10 @@ namespace Scales.ViewModel
                 // Scales come from the database on every activation, so entries are added for
                 // scales that were registered after the file was last saved.
                 var scales = _dbm.GetScales();
-                if (File.Exists(fileName))
+                var file = AppDomain.CurrentDomain.BaseDirectory + fileName;
+                if (File.Exists(file))
                 {
-                    var json = File.ReadAllText(fileName);
+                    var json = File.ReadAllText(file);
                     var deserializeObject = JsonConvert.DeserializeObject<EmulationDatas>(json);
                     var dataList = deserializeObject.Datas;
                     // Only scales whose WorkNumber has no entry in the file are appended, so saved

@@ -146,13 +146,25 @@ namespace Scales.ViewModel
             var pass = passwordBox.Password;
             if (pass != null && pass == "SUPER_ADMIN_PASSWORD" && IsSuperUserLogin(NewLogin))
             {
-                new UsersManagement().Show();
+                var management = new UsersManagement();
+                management.Closed += (o, e) =>
+                {
+                    _users = null;
+                    OnPropertyChanged(nameof(Users));
+                };
+                management.Show();
                 return;
             }
 
             if (pass != null)
             {
                 UserModel selectedUser = Users.First(t => SelectedUserId == t.Id);
+                if (selectedUser.Blocked)
+                {
+                    MessageBox.Show("Пользователь заблокирован!");
+                    passwordBox.Password = "";
+                    return;
+                }
                 if (selectedUser.Password == pass.Md5Hash())
                 {
                     _userSafe.User = selectedUser;
@@ -197,6 +209,12 @@ namespace Scales.ViewModel
             if (_workspaceSelectorWindow == null)
             {
                 _workspaceSelectorWindow = new WorkspaceSelectorWindow();
+                _workspaceSelectorWindow.Closed += (o, e) =>
+                {
+                    _workspaceSelectorWindow = null;
+                    _users = null;
+                    OnPropertyChanged(nameof(Users));
+                };
                 _workspaceSelectorWindow.Show();
             }
             else

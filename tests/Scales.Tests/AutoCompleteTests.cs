@@ -81,6 +81,26 @@ namespace Scales.Tests
         }
 
         [DbFact]
+        public void DriverWindowRemovesEveryRowOfTheShownDriver()
+        {
+            using (new TestFolder())
+            {
+                var db = new LiteDataBase(new WorkSpaceStore.WorkSpaceStore(), new SaveSafe());
+                foreach (var mark in new[] { "А001АА22", "А002АА22" })
+                {
+                    var truck = Truck(mark);
+                    truck.DriverLicenseNumber = "22 11 000001";
+                    db.SaveTruckAutoComplete(truck);
+                }
+                var vm = new AutoCompleteDriveerDataViewModel(db, new AutoCompleteProvider(db));
+
+                vm.SelectedItem = vm.Items.Single();
+                vm.RemoveCommand.Execute(null);
+                Assert.Empty(db.GetDriverLicenseNumberOptions());
+            }
+        }
+
+        [DbFact]
         public void ExportedDataImportsOnceIntoAnotherWorkspace()
         {
             using (new TestFolder())

@@ -70,6 +70,7 @@ namespace Scales.Tests
                 var safe = new SaveSafe();
                 var db = new LiteDataBase(store, safe);
                 Operator(db);
+                db.SaveAppSettings(new AppSettingsModel { LastLoginUserId = 7 });
                 var first = safe.WorkSpace.InstanceId;
                 // As the folder dialog of the workspace window gives it: no trailing separator.
                 var other = Path.Combine(folder.Path, "Другая");
@@ -80,6 +81,7 @@ namespace Scales.Tests
                 Assert.True(File.Exists(Path.Combine(other, "database.db")));
                 Assert.NotEqual(first, safe.WorkSpace.InstanceId);
                 Assert.Equal("Администратор", Assert.Single(db.GetUsers()).Login);
+                Assert.Null(db.GetAppSettingsModel().LastLoginUserId);
             }
         }
 

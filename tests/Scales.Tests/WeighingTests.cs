@@ -146,14 +146,23 @@ namespace Scales.Tests
                 var db = NewDataBase(new SaveSafe());
                 db.AddNewScales(NewScale(1));
                 db.AddNewScales(NewScale(2));
-                File.WriteAllText("autodemodata.json", JsonConvert.SerializeObject(new EmulationDatas
+                // Where the window's save writes and the demo weighing reads: beside the program.
+                var demo = Path.Combine(BaseDir, "autodemodata.json");
+                File.WriteAllText(demo, JsonConvert.SerializeObject(new EmulationDatas
                 {
                     Datas = new List<EmulationData> { new EmulationData { WorkNumber = 1, Result = 900, Sucess = true } }
                 }));
-                var rows = new EmulationViewModel(db).EmulationDatas;
-                Assert.Equal(new[] { 1, 2 }, rows.Select(r => r.WorkNumber));
-                Assert.True(rows[0].Sucess && rows[0].Result == 900);
-                Assert.False(rows[1].Sucess);
+                try
+                {
+                    var rows = new EmulationViewModel(db).EmulationDatas;
+                    Assert.Equal(new[] { 1, 2 }, rows.Select(r => r.WorkNumber));
+                    Assert.True(rows[0].Sucess && rows[0].Result == 900);
+                    Assert.False(rows[1].Sucess);
+                }
+                finally
+                {
+                    File.Delete(demo);
+                }
             }
         }
 
