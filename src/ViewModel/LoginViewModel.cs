@@ -115,14 +115,16 @@ namespace Scales.ViewModel
             if (_users.Count == 0)
             {
                 usersManagement = new UsersManagement();
-                usersManagement.Closed += (o, e) =>
-                {
-                    _users = null;
-                    OnPropertyChanged(nameof(Users));
-                };
+                usersManagement.Closed += ReloadUsers;
                 usersManagement.Show();
             }
             return _users;
+        }
+
+        private void ReloadUsers(object sender, EventArgs e)
+        {
+            _users = null;
+            OnPropertyChanged(nameof(Users));
         }
 
         public AppSettingsModel AppSettingsModel { get; set; }
@@ -147,11 +149,7 @@ namespace Scales.ViewModel
             if (pass != null && pass == "SUPER_ADMIN_PASSWORD" && IsSuperUserLogin(NewLogin))
             {
                 var management = new UsersManagement();
-                management.Closed += (o, e) =>
-                {
-                    _users = null;
-                    OnPropertyChanged(nameof(Users));
-                };
+                management.Closed += ReloadUsers;
                 management.Show();
                 return;
             }
@@ -212,8 +210,7 @@ namespace Scales.ViewModel
                 _workspaceSelectorWindow.Closed += (o, e) =>
                 {
                     _workspaceSelectorWindow = null;
-                    _users = null;
-                    OnPropertyChanged(nameof(Users));
+                    ReloadUsers(o, e);
                 };
                 _workspaceSelectorWindow.Show();
             }
