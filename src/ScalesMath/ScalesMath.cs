@@ -74,6 +74,7 @@ namespace Scales.ScalesMath
                         break;
                 }
                 axes[i].SinglePermissibleStandart = limit;
+                axes[i].GroupFirstAxis = false;
 
                 //определение одиночных осей
                 if (axes.Count == 1
@@ -471,6 +472,10 @@ namespace Scales.ScalesMath
                 //определение фактической массы с учетом ошибки
                 axisOption.ActualMassWithError = axisOption.ActualMass - axisOption.ErrorMeasurement;
                 options.ActualMassWithError += axisOption.ActualMassWithError;
+            }
+            for (int i = 0; i < axesWithNumbers.Count; i++)
+            {
+                var axisOption = options.AxisOptions[i];
                 //для групповых осей - взятие фактической массы всей группы
                 if ((axisOption.GroupType == 2 || axisOption.GroupType == 3) && axisOption.GroupFirstAxis)
                 {

@@ -345,11 +345,11 @@ namespace Scales.ViewModel
         }
 
         /// <summary>
-        /// Returns the top point first, then the bottom one.
+        /// Returns the points that have not yet succeeded, the top point first.
         /// </summary>
         public WeighingPoint[] GetNotSucessPoints()
         {
-            return new[] {_topWeighingPoint, _bottomWeighingPoint};
+            return Array.FindAll(new[] {_topWeighingPoint, _bottomWeighingPoint}, point => !point.Sucess);
         }
 
         public WeighingPoint[] GetAllWeighingPoints()

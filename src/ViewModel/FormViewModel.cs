@@ -105,11 +105,11 @@ namespace Scales.ViewModel
 
         void TractorAutoCompleteCommandAction()
         {
-            if (!String.IsNullOrWhiteSpace(TractorAutoCompleteModel.TruckOwner))
+            if (TractorAutoCompleteModel.SetTruckOwner && !String.IsNullOrWhiteSpace(TractorAutoCompleteModel.TruckOwner))
                 TruckOwner = TractorAutoCompleteModel.TruckOwner;
-            if (!String.IsNullOrWhiteSpace(TractorAutoCompleteModel.TruckBrand))
+            if (TractorAutoCompleteModel.SetTruckBrand && !String.IsNullOrWhiteSpace(TractorAutoCompleteModel.TruckBrand))
                 TruckBrand = TractorAutoCompleteModel.TruckBrand;
-            if (!String.IsNullOrWhiteSpace(TractorAutoCompleteModel.TruckModel))
+            if (TractorAutoCompleteModel.SetTruckModel && !String.IsNullOrWhiteSpace(TractorAutoCompleteModel.TruckModel))
                 TruckModel = TractorAutoCompleteModel.TruckModel;
             if (!String.IsNullOrWhiteSpace(TractorAutoCompleteModel.TruckOwnerAddress))
                 TruckOwnerAddress = TractorAutoCompleteModel.TruckOwnerAddress;
@@ -187,13 +187,13 @@ namespace Scales.ViewModel
 
         void TrailerAutoComplete()
         {
-            if (!String.IsNullOrWhiteSpace(TrailerAutoCompleteModel.TrailerOwner))
+            if (TrailerAutoCompleteModel.SetTrailerOwner && !String.IsNullOrWhiteSpace(TrailerAutoCompleteModel.TrailerOwner))
                 TrailerOwner = TrailerAutoCompleteModel.TrailerOwner;
-            if (!String.IsNullOrWhiteSpace(TrailerAutoCompleteModel.TrailerOwnerAddress))
+            if (TrailerAutoCompleteModel.SetTrailerOwnerAddress && !String.IsNullOrWhiteSpace(TrailerAutoCompleteModel.TrailerOwnerAddress))
                 TrailerOwnerAddress = TrailerAutoCompleteModel.TrailerOwnerAddress;
-            if (!String.IsNullOrWhiteSpace(TrailerAutoCompleteModel.TrailerModel))
+            if (TrailerAutoCompleteModel.SetTrailerModel && !String.IsNullOrWhiteSpace(TrailerAutoCompleteModel.TrailerModel))
                 TrailerModel = TrailerAutoCompleteModel.TrailerModel;
-            if (!String.IsNullOrWhiteSpace(TrailerAutoCompleteModel.TrailerBrand))
+            if (TrailerAutoCompleteModel.SetTrailerBrand && !String.IsNullOrWhiteSpace(TrailerAutoCompleteModel.TrailerBrand))
                 TrailerBrand = TrailerAutoCompleteModel.TrailerBrand;
 
             var axesData = TrailerAutoCompleteModel.GetAxisData();
@@ -306,8 +306,8 @@ namespace Scales.ViewModel
             PtintBtnEnable = true;
             SaveBtnEnable = true;
             NotSaved = !weighing.Saved;
-            Trailer = new WeightReportViewModel("Грузовик (кг.)");
-            Truck = new WeightReportViewModel("Прицеп (кг.)");
+            Trailer = new WeightReportViewModel("Прицеп (кг.)");
+            Truck = new WeightReportViewModel("Грузовик (кг.)");
             _autoCompleteProvider = autoCompleteProvider;
             User = safe.User;
             Weighing = weighing;
@@ -417,10 +417,8 @@ namespace Scales.ViewModel
             PtintBtnEnable = false;
             SaveBtnEnable = false;
             NotSaved = true;
-            // The captions look swapped against the property names: Trailer gets the truck caption
-            // and Truck gets the trailer caption. Both constructors repeat this pairing.
-            Trailer = new WeightReportViewModel("Грузовик (кг.)");
-            Truck = new WeightReportViewModel("Прицеп (кг.)");
+            Trailer = new WeightReportViewModel("Прицеп (кг.)");
+            Truck = new WeightReportViewModel("Грузовик (кг.)");
 
             // On the first call the backing field is set directly, without a change notification.
             // On later calls the existing axis view models are cleared instead of replaced, so
@@ -1265,6 +1263,7 @@ namespace Scales.ViewModel
 
             _math.MathWeightingResult(axesViewModels, BorderIndex, points, _options);
             WeightSumm = _options.Weight;
+            OnPropertyChanged(nameof(WeightE));
             var saveId = _dbm.SaveWeighingProgress(Weighing.Id, truckChecked, trailerChecked, BorderIndex, points);
             if (truckChecked) _options.TruckProcessId = saveId;
             if (trailerChecked) _options.TrailerProcessId = saveId;
