@@ -30,6 +30,7 @@ namespace Scales.Manager
         {
             Results = new List<PainoTieto>();
             outLine = null;
+            sucess = false;
             string pathToExe = AppDomain.CurrentDomain.BaseDirectory + "LibraTool.exe";
             if (!System.IO.File.Exists(pathToExe))
             {
@@ -54,9 +55,12 @@ namespace Scales.Manager
                 {
                     if (process != null)
                     {
-                        // Waits at most 5 seconds. If the process has not exited by then, the read
-                        // below can still block until it prints a line.
-                        process.WaitForExit(5000);
+                        // Waits at most 5 seconds. A process still running then is killed, so the
+                        // read below gets only what it printed before.
+                        if (!process.WaitForExit(5000))
+                        {
+                            process.Kill();
+                        }
                         var hh = process.StandardOutput;
                         if (!hh.EndOfStream)
                         {
@@ -85,8 +89,8 @@ namespace Scales.Manager
                         {
                             Debug.WriteLine(zz.Message);
                         }
-                        // sucess is a field and is never reset in this method, so a true value
-                        // from an earlier run can make this branch succeed.
+                        // sucess is reset at the start of each run, so only this run's output
+                        // can make this branch succeed.
                         if (sucess)
                         {
                             return true;
@@ -170,11 +174,11 @@ namespace Scales.Manager
         }
 
         /// <summary>
-        /// StopBits.One and StopBits.Two both map to 1. Any other value maps to 2.
+        /// StopBits.One maps to 1 and StopBits.Two to 2. Any other value maps to 2.
         /// </summary>
         public override void UpdateComPortSettings(ConnectSettingsData set)
         {
-            int stop = set.StopBit == System.IO.Ports.StopBits.One ? 1 : (set.StopBit == System.IO.Ports.StopBits.Two) ? 1 : 2;
+            int stop = set.StopBit == System.IO.Ports.StopBits.One ? 1 : (set.StopBit == System.IO.Ports.StopBits.Two) ? 2 : 2;
             this.Settings = $"{set.ComPort.ToUpper()} {set.Bod}  {set.DataBit} {set.Parity} {stop}";
         }
 

@@ -70,14 +70,17 @@ namespace Scales.Manager
         }
         private void DoWeigh()
         {
+            AbstractWeighTool tool = null;
             try
             {
-                var tool = GetWTool();
+                tool = GetWTool();
                 if (tool.PreWeigh(Points))
                 {
                     for (int i = 0; i < Points.Count * 3; i++)
                     {
                         var point = Points[i % Points.Count];
+                        if (i >= Points.Count && point.Sucess)
+                            continue;
                         tool.Work(point);
                         if (point.Sucess || i >= Points.Count * 2)
                         {
@@ -97,6 +100,8 @@ namespace Scales.Manager
             {
                 Console.WriteLine(ex);
                 Logger.WriteLog(ex);
+                tool?.End();
+                EndEvent(EndEventResult.Error, null, ex.Message);
             }
 
         }

@@ -52,7 +52,7 @@ namespace Scales.ViewModel
                     // Only scales whose WorkNumber has no entry in the file are appended, so saved
                     // flags are kept. A scale with a null WorkNumber is stored as 0.
                     var toAdd = (from a in scales
-                                 where dataList == null || dataList.All(b => a.WorkNumber != b.WorkNumber)
+                                 where dataList == null || dataList.All(b => (a.WorkNumber ?? 0) != b.WorkNumber)
                                  select new EmulationData {WorkNumber = a.WorkNumber ?? 0, Sucess = false});
                     dataList.AddRange(toAdd);
                     this.EmulationDatas = new ObservableCollection<EmulationData>(dataList);

@@ -33,18 +33,18 @@ namespace Scales.Tests
         private static SaveSafe Safe(UserRoles role) => new SaveSafe { User = new UserModel { Login = "u", Role = (int)role } };
 
         /// <summary>
-        /// Weighs two points (scales 1 and 2) as WorkViewModel does and waits for EndEvent.
+        /// Weighs two points (scales 1 and 2) as WorkViewModel does and waits for EndEvent; a given
+        /// manager is weighed again, as the window's manager is.
         /// </summary>
-        private static (EndEventResult Result, string Message, List<WeighingPoint> Points) Weigh(SaveSafe safe, LiteDataBase db)
+        private static (EndEventResult Result, string Message, List<WeighingPoint> Points) Weigh(SaveSafe safe, LiteDataBase db,
+            WeighManager manager = null, Action<WeighingPoint> sucess = null)
         {
-            var manager = new WeighManager(db, safe)
-            {
-                Points = new List<WeighingPoint> { new WeighingPoint { Position = 0, WorkNumber = 1 }, new WeighingPoint { Position = 1, WorkNumber = 2 } },
-                ConnectSetting = new ConnectSettings("COM1", "9600", "8", "One", "None").GetData(),
-            };
+            manager = manager ?? new WeighManager(db, safe);
+            manager.Points = new List<WeighingPoint> { new WeighingPoint { Position = 0, WorkNumber = 1 }, new WeighingPoint { Position = 1, WorkNumber = 2 } };
+            manager.ConnectSetting = new ConnectSettings("COM1", "9600", "8", "One", "None").GetData();
             var done = new ManualResetEvent(false);
             (EndEventResult, string, List<WeighingPoint>) end = default;
-            manager.SucessEvent = p => { };
+            manager.SucessEvent = sucess ?? (p => { });
             manager.EndEvent = (r, p, m) => { end = (r, m, manager.Points); done.Set(); };
             manager.Weigh();
             Assert.True(done.WaitOne(20000));
@@ -104,6 +104,59 @@ namespace Scales.Tests
                 Assert.Equal(EndEventResult.Error, end.Result);
                 Assert.StartsWith("Нет файла весов", end.Message);
             }
+        }
+
+        [DbFact]
+        public void ADriverRunWithoutAnswerAfterASuccessfulOneIsAnError()
+        {
+            using (new TestFolder())
+            {
+                var weights = Path.Combine(BaseDir, "weights.txt");
+                File.WriteAllText(weights, "1;1200\n2;850\n");
+                try
+                {
+                    var safe = Safe(UserRoles.Manager);
+                    var db = NewDataBase(safe);
+                    var manager = new WeighManager(db, safe);
+                    Assert.Equal(EndEventResult.Sucess, Weigh(safe, db, manager).Result);
+                    // A scale named twice stops the driver before it prints its line.
+                    File.WriteAllText(weights, "1;1200\n1;850\n");
+                    var end = Weigh(safe, db, manager);
+                    Assert.Equal((EndEventResult.Error, "Exe not have response"), (end.Result, end.Message));
+                }
+                finally
+                {
+                    File.Delete(weights);
+                }
+            }
+        }
+
+        [DbFact]
+        public void AFailingResultHandlerEndsTheWeighingWithItsError()
+        {
+            using (new TestFolder())
+            {
+                var weights = Path.Combine(BaseDir, "weights.txt");
+                File.WriteAllText(weights, "1;1200\n2;850\n");
+                try
+                {
+                    var safe = Safe(UserRoles.Manager);
+                    var end = Weigh(safe, NewDataBase(safe), sucess: p => throw new InvalidOperationException("Форма закрыта"));
+                    Assert.Equal((EndEventResult.Error, "Форма закрыта"), (end.Result, end.Message));
+                }
+                finally
+                {
+                    File.Delete(weights);
+                }
+            }
+        }
+
+        [Fact]
+        public void TwoStopBitsAreSentToTheDriverAsTwo()
+        {
+            var tool = new ExeTool();
+            tool.UpdateComPortSettings(new ConnectSettings("COM1", "9600", "8", "Two", "None").GetData());
+            Assert.EndsWith(" 2", (string)typeof(ExeTool).GetField("Settings", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tool));
         }
 
         [DbFact]
