@@ -126,12 +126,10 @@ namespace Scales.ViewModel
 
         private void OnSearchTextChange(string oldValue, string newValue)
         {
-            // When the text only grows, the current matches can only shrink, so non-matching items
-            // are removed in place. Any other change rebuilds the list from AllItems.
-            if (oldValue != null && newValue != null && newValue.Length > oldValue.Length)
+            // When the new text contains the old one, the current matches can only shrink, so
+            // non-matching items are removed in place. Any other change rebuilds the list from AllItems.
+            if (oldValue != null && newValue != null && newValue.Length > oldValue.Length && newValue.Contains(oldValue))
             {
-                // The narrowing path assumes the new text extends the old one. A same-length or
-                // longer replacement that does not extend it can leave stale items.
                 var listToRemove = AllItems.Where(a => !SearchFunction(a, newValue)).ToList();
                 foreach (var item in listToRemove)
                 {

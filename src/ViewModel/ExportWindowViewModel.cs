@@ -174,16 +174,30 @@ namespace Scales.ViewModel
         /// </summary>
         private void ExportRun()
         {
-            var exportModel = new Scales.Models.WeighingExportOptionModel()
+            try
             {
-                FromDate = FromDate,
-                ToDate = ToDate
-            };
-            WeighingsExportModel model = _dbm.ExportModel(exportModel, saveSafe.InstanceModel);
-            exportImportManager.Export<WeighingsExportModel>(FilePath, ExportImportDataType.Weighing, model);
-            // Invoke blocks this thread until EndExport has run on the UI thread. If the database
-            // or file step throws, this line is never reached and the buttons stay disabled.
-            _dispatcher.Invoke(new Action(EndExport));
+                var exportModel = new Scales.Models.WeighingExportOptionModel()
+                {
+                    FromDate = FromDate,
+                    ToDate = ToDate
+                };
+                WeighingsExportModel model = _dbm.ExportModel(exportModel, saveSafe.InstanceModel);
+                exportImportManager.Export<WeighingsExportModel>(FilePath, ExportImportDataType.Weighing, model);
+                // Invoke blocks this thread until EndExport has run on the UI thread.
+                _dispatcher.Invoke(new Action(EndExport));
+            }
+            catch (Exception e)
+            {
+                // An exception here would end the program: it is logged and shown on the UI
+                // thread, and the buttons are enabled again.
+                Logger.WriteLog(e);
+                _dispatcher.Invoke(new Action(() =>
+                {
+                    ExporerEnable = true;
+                    ExportBtnEnable = true;
+                    MessageBox.Show(e.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                }));
+            }
         }
 
         private void EndExport()

@@ -150,14 +150,14 @@ namespace Scales.ViewModel
                 {
                     var axisData = axesData[index];
                     var axisSettings = AsixSettings[index];
-                    var distance = AsixDistance[index];
+                    var distance = index < AsixDistance.Count ? AsixDistance[index] : null;
                     // Only axes already shown by SetAxisCount are filled. Extra entries in the
                     // autocomplete data for hidden slots are ignored.
                     if (axisSettings.Visible == Visibility.Visible)
                     {
                         axisSettings.IsBiaxial = axisData.IsBiaxial;
                         axisSettings.IsPneumatics = axisData.IsPneumatics;
-                        distance.IntValue = axisData.Distance;
+                        if (distance != null) distance.IntValue = axisData.Distance;
                         axisSettings.Visible = Visibility.Visible;
                         axisSettings.Type = axisData.Type;
                     }
@@ -215,19 +215,19 @@ namespace Scales.ViewModel
                 }
 
                 var indexAxisData = 0;
-                // There is no bounds check against AsixSettings or AsixDistance. Trailer data
-                // longer than the remaining slots would throw past slot 13, or past slot 12 for
-                // distances. That exception is left to ExceptionHandlingRelayCommand.
+                // There is no bounds check against AsixSettings. Trailer data longer than the
+                // remaining slots would throw past slot 13; that exception is left to
+                // ExceptionHandlingRelayCommand. Slot 13 has no distance after it.
                 for (int index = indexStart; index < axesData.Count + indexStart; index++)
                 {
                     var axisData = axesData[indexAxisData];
-                    var distance = AsixDistance[index];
+                    var distance = index < AsixDistance.Count ? AsixDistance[index] : null;
                     var axisSettings = AsixSettings[index];
                     if (axisSettings.Visible == Visibility.Visible)
                     {
                         axisSettings.IsBiaxial = axisData.IsBiaxial;
                         axisSettings.IsPneumatics = axisData.IsPneumatics;
-                        distance.IntValue = axisData.Distance;
+                        if (distance != null) distance.IntValue = axisData.Distance;
                         axisSettings.Visible = Visibility.Visible;
                         axisSettings.Type = axisData.Type;
                     }
@@ -1608,14 +1608,14 @@ namespace Scales.ViewModel
             {
                 AxisSettings asixSetting = AsixSettings[index];
 
-                if (asixSetting.Type == AxisType.Trailer)
+                if (asixSetting.Type == AxisType.Trailer && asixSetting.Visible == Visibility.Visible)
                 {
                     list.Add(new AutoCompleteAxisData()
                     {
                         IsBiaxial = asixSetting.IsBiaxial,
                         IsPneumatics = asixSetting.IsPneumatics,
                         Type = asixSetting.Type,
-                        Distance = AsixDistance[index].IntValue,
+                        Distance = index < AsixDistance.Count ? AsixDistance[index].IntValue : 0,
                     });
                 }
             }
@@ -1642,14 +1642,14 @@ namespace Scales.ViewModel
             {
                 AxisSettings asixSetting = AsixSettings[index];
 
-                if (asixSetting.Type == AxisType.Truck)
+                if (asixSetting.Type == AxisType.Truck && asixSetting.Visible == Visibility.Visible)
                 {
                     listAxes.Add(new AutoCompleteAxisData()
                     {
                         IsBiaxial = asixSetting.IsBiaxial,
                         IsPneumatics = asixSetting.IsPneumatics,
                         Type = asixSetting.Type,
-                        Distance = AsixDistance[index].IntValue,
+                        Distance = index < AsixDistance.Count ? AsixDistance[index].IntValue : 0,
                     });
                 }
             }

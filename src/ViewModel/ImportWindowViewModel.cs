@@ -123,14 +123,28 @@ namespace Scales.ViewModel
 
         private void ImportRun()
         {
-            // A null result is treated as an unreadable file and nothing is written to the
-            // database.
-            WeighingsExportModel model = ExportImportManager.Import<WeighingsExportModel>(FilePath, ExportImportDataType.Weighing);
-            if(model != null)
-                _dbm.ImportModel(model, saveSafe.User.Id);
-            // model != null is evaluated on the worker thread, so the UI only receives the flag.
-            // An exception above skips this call and leaves the buttons disabled.
-            _dispatcher.Invoke(new Action(() => EndImport(model != null)));
+            try
+            {
+                // A null result is treated as an unreadable file and nothing is written to the
+                // database.
+                WeighingsExportModel model = ExportImportManager.Import<WeighingsExportModel>(FilePath, ExportImportDataType.Weighing);
+                if(model != null)
+                    _dbm.ImportModel(model, saveSafe.User.Id);
+                // model != null is evaluated on the worker thread, so the UI only receives the flag.
+                _dispatcher.Invoke(new Action(() => EndImport(model != null)));
+            }
+            catch (Exception e)
+            {
+                // An exception here would end the program: it is logged and shown on the UI
+                // thread, and the buttons are enabled again.
+                Logger.WriteLog(e);
+                _dispatcher.Invoke(new Action(() =>
+                {
+                    ExporerEnable = true;
+                    ImportBtnEnable = true;
+                    System.Windows.MessageBox.Show(e.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                }));
+            }
         }
 
         private void EndImport(bool sucess)

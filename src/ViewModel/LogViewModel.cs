@@ -72,15 +72,15 @@ namespace Scales.ViewModel
         public void UpdateLogList()
         {
             _totalRowsCount = _dbm.GetWeighingsCount(FileterOptions);
-            PageCountInt = _totalRowsCount / CountInPage + 1;
+            PageCountInt = (_totalRowsCount - 1) / CountInPage + 1;
             List<WeightLabels> weighingsLog = _dbm.GetWeighingsLog(FileterOptions, CountInPage * _pageIndex, CountInPage);
             PageItems = new ObservableCollection<WeightLabels>(weighingsLog);
             ShowList = PageItems.Count > 0;
 
             ToStartEnable = _pageIndex != 0;
             ToPrevEnable = _pageIndex != 0;
-            ToNextEnable = _pageIndex != _totalRowsCount / CountInPage;
-            ToEndEnable = _pageIndex != _totalRowsCount / CountInPage;
+            ToNextEnable = _pageIndex != (_totalRowsCount - 1) / CountInPage;
+            ToEndEnable = _pageIndex != (_totalRowsCount - 1) / CountInPage;
         }
 
         public ICommand ExitCommand
@@ -214,7 +214,7 @@ namespace Scales.ViewModel
         private void ToEnd()
 
         {
-            _pageIndex = _totalRowsCount / CountInPage;
+            _pageIndex = (_totalRowsCount - 1) / CountInPage;
             UpdatePage();
         }
 
@@ -234,11 +234,11 @@ namespace Scales.ViewModel
             if (updateCount)
             {
                 _totalRowsCount = _dbm.GetWeighingsCount(FileterOptions);
-                PageCountInt = _totalRowsCount / CountInPage + 1;
+                PageCountInt = (_totalRowsCount - 1) / CountInPage + 1;
             }
 
             OnPropertyChanged("PageNumber");
-            if (_pageIndex > _totalRowsCount/CountInPage)
+            if (_pageIndex > (_totalRowsCount - 1) / CountInPage)
             {
                 ToEnd();
                 return;
@@ -246,8 +246,8 @@ namespace Scales.ViewModel
 
             ToStartEnable = _pageIndex != 0;
             ToPrevEnable = _pageIndex != 0;
-            ToNextEnable = _pageIndex != _totalRowsCount/CountInPage;
-            ToEndEnable = _pageIndex != _totalRowsCount/CountInPage;
+            ToNextEnable = _pageIndex != (_totalRowsCount - 1) / CountInPage;
+            ToEndEnable = _pageIndex != (_totalRowsCount - 1) / CountInPage;
 
             List<WeightLabels> weighingsLog = _dbm.GetWeighingsLog(FileterOptions, CountInPage * _pageIndex, CountInPage);
 
@@ -272,7 +272,7 @@ namespace Scales.ViewModel
             get { return (_pageIndex + 1).ToString(); }
             set
             {
-                _pageIndex = string.IsNullOrEmpty(value) ? 0 : (Convert.ToInt32(value) - 1);
+                _pageIndex = int.TryParse(value, out var page) && page > 0 ? page - 1 : 0;
                 UpdatePage();
                 OnPropertyChanged("PageNumber");
             }
@@ -413,7 +413,7 @@ namespace Scales.ViewModel
 
         public bool DelalsIsVisable
         {
-            get { return LogSelectedIndex > 0; }
+            get { return LogSelectedIndex >= 0; }
         }
 
         public bool DelalsLabelVisable
@@ -429,7 +429,7 @@ namespace Scales.ViewModel
 
         private string GetReportHtml()
         {
-            return Util.GenerateMiniReport(LogSelectedItem.options.RegionSelected, LogSelectedItem.options);
+            return LogSelectedItem == null ? null : Util.GenerateMiniReport(LogSelectedItem.options.RegionSelected, LogSelectedItem.options);
         }
 
         public WeightReportViewModel SelectedTractor
@@ -449,7 +449,7 @@ namespace Scales.ViewModel
 
         private WeightReportViewModel GetTractorWeightReport()
         {
-            var model = new WeightReportViewModel("Прицеп (кг.)");
+            var model = new WeightReportViewModel("Грузовик (кг.)");
             return model;
         }
  
@@ -460,7 +460,7 @@ namespace Scales.ViewModel
 
         private WeightReportViewModel GetTrailerWeightReport()
         {
-            var model = new WeightReportViewModel("Грузовик (кг.)");
+            var model = new WeightReportViewModel("Прицеп (кг.)");
             return model;
         }
 

@@ -18,6 +18,7 @@ namespace Scales.ViewModel
     public class ReportViewerViewModel : DataBaseViewModel
     {
         private ICommand _print;
+        private ICommand _printWeb;
         private ICommand _save;
 
         public string HtmlToDisplay { get; set; }
@@ -53,7 +54,7 @@ namespace Scales.ViewModel
 
         public ICommand PrintWebCommand
         {
-            get { return _print ?? (_print = new ExceptionHandlingRelayCommand<WebBrowser>(PrintWeb)); }
+            get { return _printWeb ?? (_printWeb = new ExceptionHandlingRelayCommand<WebBrowser>(PrintWeb)); }
         }
 
         public ICommand SaveCommand

@@ -69,6 +69,8 @@ namespace Scales.Tests
                 vm.SearchText = "А00";
                 vm.SearchText = "А002";
                 Assert.Equal("А002АА22", vm.Items.Single().TruckRegMark);
+                vm.SearchText = "А001А";
+                Assert.Equal("А001АА22", vm.Items.Single().TruckRegMark);
                 vm.SearchText = "А00";
                 Assert.Equal(2, vm.Items.Count);
 
