@@ -113,7 +113,11 @@ namespace Scales.UpdateManager
         {
             if (ev.Error == null)
             {
-                Updater.run_program(UpdateCondidat.FileName);
+                if (!Updater.run_program(UpdateCondidat.FileName))
+                {
+                    MessageBox.Show("Не удалось запустить обновление", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                    return;
+                }
                 try
                 {
                     Dispatcher.CurrentDispatcher.BeginInvoke((Action) (() =>

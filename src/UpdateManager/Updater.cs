@@ -5,15 +5,18 @@ namespace Scales.UpdateManager
 {
     public class Updater
     {
-        public static void run_program(string filename)
+        public static bool run_program(string filename)
         {
             try
             {
                 Process proc = new Process { StartInfo = { FileName = filename } };
                 proc.Start();
+                return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.WriteLog(ex);
+                return false;
             }
         }
         public void checkUpdates()

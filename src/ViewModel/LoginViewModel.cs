@@ -7,6 +7,7 @@ using Scales.UpdateManager;
 using Scales.View;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -47,8 +48,10 @@ namespace Scales.ViewModel
                 }
                 Console.WriteLine("Create LoginView");
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Logger.WriteLog(e);
+                MessageBox.Show(e.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
@@ -112,10 +115,14 @@ namespace Scales.ViewModel
         {
             if (_users == null)
                 _users = _dbm.GetUsers();
-            if (_users.Count == 0)
+            if (_users.Count == 0 && usersManagement == null)
             {
                 usersManagement = new UsersManagement();
-                usersManagement.Closed += ReloadUsers;
+                usersManagement.Closed += (o, e) =>
+                {
+                    usersManagement = null;
+                    ReloadUsers(o, e);
+                };
                 usersManagement.Show();
             }
             return _users;
@@ -146,7 +153,7 @@ namespace Scales.ViewModel
         {
             PasswordBox passwordBox = (PasswordBox)window.FindName("PasswordBox");
             var pass = passwordBox.Password;
-            if (pass != null && pass == "SUPER_ADMIN_PASSWORD" && IsSuperUserLogin(NewLogin))
+            if (pass != null && pass.Md5Hash() == ConfigurationManager.AppSettings["SuperAdminPasswordHash"] && IsSuperUserLogin(NewLogin))
             {
                 var management = new UsersManagement();
                 management.Closed += ReloadUsers;
@@ -156,7 +163,12 @@ namespace Scales.ViewModel
 
             if (pass != null)
             {
-                UserModel selectedUser = Users.First(t => SelectedUserId == t.Id);
+                UserModel selectedUser = Users.FirstOrDefault(t => SelectedUserId == t.Id);
+                if (selectedUser == null)
+                {
+                    MessageBox.Show(ChoseLoginText);
+                    return;
+                }
                 if (selectedUser.Blocked)
                 {
                     MessageBox.Show("Пользователь заблокирован!");

@@ -66,7 +66,7 @@ namespace Scales.ViewModel
             }
             catch (Exception)
             {
-                Console.WriteLine("");
+                throw;
             }
         }
 

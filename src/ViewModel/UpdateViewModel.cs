@@ -1,6 +1,7 @@
 using GalaSoft.MvvmLight;
 using Scales.UpdateManager;
 using Scales.Wpf;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -57,13 +58,21 @@ namespace Scales.ViewModel
 
         /// <summary>
         /// Disables the button first so a second click cannot start another update while this one
-        /// runs.
+        /// runs; enables it again when the download cannot start, so that the update can be retried.
         /// </summary>
         void Update(Window window)
         {
             this.window = window;
             UpdateButtonEnable = false;
-            manager.UpdateApp();
+            try
+            {
+                manager.UpdateApp();
+            }
+            catch (Exception)
+            {
+                UpdateButtonEnable = true;
+                throw;
+            }
         }
 
         public bool UpdateButtonEnable { get { return _UpdateButtonEnable; } set { _UpdateButtonEnable = value; OnPropertyChanged("UpdateButtonEnable"); } }

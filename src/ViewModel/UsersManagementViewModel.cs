@@ -167,7 +167,11 @@ namespace Scales.ViewModel
             get { return _resetPasswordChecked; }
             set
             {
-                if (value) ActionText = GetResource("ResetPassword");
+                if (value)
+                {
+                    ActionText = GetResource("ResetPassword");
+                    PasswordFieldText = String.Empty;
+                }
                 _resetPasswordChecked = value;
                 PasswordFieldEnable = true;
                 SelectableList = !SelectableList;
@@ -218,7 +222,7 @@ namespace Scales.ViewModel
 
         private void ResetPasswordCommand()
         {
-            if(String.IsNullOrEmpty(PasswordFieldText))
+            if(String.IsNullOrEmpty(PasswordFieldText) || PasswordFieldText.Length<4)
             {
                 MessageBox.Show(Settings.ShortPasswordError);
                 return;

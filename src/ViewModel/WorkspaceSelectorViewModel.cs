@@ -38,6 +38,7 @@ namespace Scales.ViewModel
         {
             _workSpaceStore = spaceStore;
             _workSpace = _workSpaceStore.GetWorkSpace();
+            OkEnable = Directory.Exists(_workSpace.Path);
 
         }
 

@@ -98,5 +98,15 @@ namespace Scales.Tests
                 Assert.Null(CheckForUpdate().Manager.UpdateCondidat);
             }
         }
+
+        [Fact]
+        public void DownloadedFileThatCannotStartIsReported()
+        {
+            using (new TestFolder())
+            {
+                File.WriteAllText("Scales7.exe", "");
+                Assert.False(Updater.run_program("Scales7.exe"));
+            }
+        }
     }
 }
