@@ -60,21 +60,22 @@ namespace Scales.DataBase
                 if (!File.Exists(fileName))
                 {
                     SQLiteConnection.CreateFile(fileName);
-                    var dbConnection =
-                        new SQLiteConnection($"Data Source={fileName};Version=3;");
+                    using (var dbConnection =
+                        new SQLiteConnection($"Data Source={fileName};Version=3;"))
+                    {
+                        dbConnection.Open();
+                        ToTonnUtil.Execute(
+                            dbConnection,
+                            "CREATE TABLE AutoCompeteDriver(Id INTEGER PRIMARY KEY AUTOINCREMENT, DriverName TEXT, DriverLicenseNumber TEXT);");
+                        ToTonnUtil.Execute(
+                            dbConnection,
+                            "CREATE TABLE AutoCompeteTruck(Id INTEGER PRIMARY KEY AUTOINCREMENT, TruckOwner TEXT, TruckOwnerAddress TEXT, DriverId INTEGER NULL, TruckRegMark TEXT, TruckBrand TEXT, TruckModel TEXT, AxisData TEXT,FOREIGN KEY(DriverId) REFERENCES AutoCompeteDriver(Id)   ON DELETE SET NULL);");
+                        ToTonnUtil.Execute(
+                            dbConnection,
+                            "CREATE TABLE AutoCompeteTrailer (Id INTEGER PRIMARY KEY AUTOINCREMENT, TrailerModel TEXT, TrailerOwner TEXT, TrailerBrand TEXT, TrailerRegMark TEXT, TrailerOwnerAddress TIME,AxisData TEXT);");
 
-                    dbConnection.Open();
-                    ToTonnUtil.Execute(
-                        dbConnection,
-                        "CREATE TABLE AutoCompeteDriver(Id INTEGER PRIMARY KEY AUTOINCREMENT, DriverName TEXT, DriverLicenseNumber TEXT);");
-                    ToTonnUtil.Execute(
-                        dbConnection,
-                        "CREATE TABLE AutoCompeteTruck(Id INTEGER PRIMARY KEY AUTOINCREMENT, TruckOwner TEXT, TruckOwnerAddress TEXT, DriverId INTEGER NULL, TruckRegMark TEXT, TruckBrand TEXT, TruckModel TEXT, AxisData TEXT,FOREIGN KEY(DriverId) REFERENCES AutoCompeteDriver(Id)   ON DELETE SET NULL);");
-                    ToTonnUtil.Execute(
-                        dbConnection,
-                        "CREATE TABLE AutoCompeteTrailer (Id INTEGER PRIMARY KEY AUTOINCREMENT, TrailerModel TEXT, TrailerOwner TEXT, TrailerBrand TEXT, TrailerRegMark TEXT, TrailerOwnerAddress TIME,AxisData TEXT);");
-
-                    dbConnection.Close();
+                        dbConnection.Close();
+                    }
                 }
                 using (var connection = new SqlDataBase(GetConnectionString()))
                 {
@@ -288,7 +289,7 @@ namespace Scales.DataBase
                 return _globalSettings;
             }
             _globalSettings = GetValue<GlobalSettings>(GlobalSettingsKey);
-            return _globalSettings ?? new GlobalSettings()
+            return _globalSettings != null ? GetGlobalSettings() : new GlobalSettings()
                                       {
                                           RouletteVerificationDate = DateTime.Now,
                                           RouletteVerificationEndDate = DateTime.Now,
@@ -409,21 +410,28 @@ namespace Scales.DataBase
             var version = 0;
             try
             {
-                var dbConnection =
-                    new SQLiteConnection($"Data Source={path};Version=3;");
-                dbConnection.Open();
+                using (var dbConnection =
+                    new SQLiteConnection($"Data Source={path};Version=3;"))
+                {
+                    dbConnection.Open();
 
-                version = GetVersion(dbConnection);
+                    version = GetVersion(dbConnection);
 
-                var result = Migration(version, dbConnection);
+                    using (var transaction = dbConnection.BeginTransaction())
+                    {
+                        var result = Migration(version, dbConnection);
 
-                WriteVersion(dbConnection, result);
+                        WriteVersion(dbConnection, result);
 
-                dbConnection.Close();
+                        transaction.Commit();
+                    }
+
+                    dbConnection.Close();
+                }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                //ignore
+                Logger.WriteLog(ex);
             }
         }
 
@@ -919,7 +927,7 @@ namespace Scales.DataBase
                     AxisData = autoCompeteTruck.TruckAxisData,
                     TruckOwnerAddress = autoCompeteTruck.TruckOwnerAddress,
                     TruckRegMark = autoCompeteTruck.TruckRegMark,
-                    AutoCompeteDriver = autoCompeteTruck.DriverName != null && autoCompeteTruck.DriverLicenseNumber != null ? new AutoCompeteDriver()
+                    AutoCompeteDriver = autoCompeteTruck.DriverName != null && autoCompeteTruck.DriverLicenseNumber != null ? db.AutoCompeteDriver.FirstOrDefault(d => d.DriverName == autoCompeteTruck.DriverName && d.DriverLicenseNumber == autoCompeteTruck.DriverLicenseNumber) ?? new AutoCompeteDriver()
                     {
                         DriverName = autoCompeteTruck.DriverName,
                         DriverLicenseNumber = autoCompeteTruck.DriverLicenseNumber
@@ -1373,7 +1381,7 @@ namespace Scales.DataBase
                 var actData = new ActData()
                               {
                                   OrganizationName = weighingOptions.OrganizationName,
-                                  ActNumber = weighings.Id.ToString(),
+                                  ActNumber = weighingOptions.ActNumber.ToString(),
                                   NameScales = weighingOptions.ScalesName,
                                   ScalesInformation = string.Join("; ", weighings.WeighingProgress.Where(a => a.Saved).SelectMany(a => a.WeighingValues).Select(a => a.Scales).Distinct()
                                       .Select((a, i) =>string.Format("{0}:зав.№:{1}. Свидетельство №{2}. Действительно до {3}", (i + 1).ToString("##"), a.FactoryNumber, a.SerialNumber, a.ValidDate.ToString("dd.MM.yy")))
@@ -1418,8 +1426,8 @@ namespace Scales.DataBase
         {
             using (var db = new SqlDataBase(GetConnectionString()))
             {
-                var min = db.Weighings.Min(weighings => weighings.WeighingsDate);
-                var max = db.Weighings.Max(weighings => weighings.WeighingsDate);
+                var min = db.Weighings.Min(weighings => (DateTime?) weighings.WeighingsDate) ?? DateTime.Now;
+                var max = db.Weighings.Max(weighings => (DateTime?) weighings.WeighingsDate) ?? min;
                 var count = db.Weighings.Count();
                 return new DateRange
                        {

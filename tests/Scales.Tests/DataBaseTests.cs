@@ -152,6 +152,16 @@ namespace Scales.Tests
                 Assert.Equal(new[] { 2, 1 }, db.GetWeighingsLog(new FileterOptions(), 0, 10).Select(l => l.SavedId));
                 // The act lists the scales of the saved passes only.
                 Assert.Contains("Ф2", db.GetReportData(last.Id).ScalesInformation);
+                Assert.Equal("2", db.GetReportData(last.Id).ActNumber);
+            }
+        }
+
+        [DbFact]
+        public void ExportRangeOfAnEmptyLogIsEmpty()
+        {
+            using (new TestFolder())
+            {
+                Assert.Equal(0, NewDataBase().GetExportMaxMinDates().Count);
             }
         }
 
