@@ -147,10 +147,10 @@ namespace Scales.DataBase
 		void RemoveTruckAutoComplete(TruckAutoComplete selectedItem);
 
 		/// <summary>
-		/// Autocomplete data goes to and from a file by name.
+		/// Autocomplete data goes to and from a file by name; false when that fails.
 		/// </summary>
-		void ExportAutoComleteData(string fileName);
+		bool ExportAutoComleteData(string fileName);
 
-		void ImportAutoComleteData(string fileName);
+		bool ImportAutoComleteData(string fileName);
 	}
 }

@@ -53,7 +53,7 @@ namespace Scales.DataBase
             _safe.WorkSpace.InstanceId = InitDataBaseFile();
         }
 
-        public void ExportAutoComleteData(string fileName)
+        public bool ExportAutoComleteData(string fileName)
         {
             try
             {
@@ -137,15 +137,17 @@ namespace Scales.DataBase
                     
                 }
 
+                return true;
             }
 
             catch (Exception ex)
             {
                 Logger.WriteLog(ex);
+                return false;
             }
         }
 
-        public void ImportAutoComleteData(string fileName)
+        public bool ImportAutoComleteData(string fileName)
         {
             try
             {
@@ -206,11 +208,13 @@ namespace Scales.DataBase
                     }
 
                 }
+                return true;
             }
 
             catch (Exception ex)
             {
                 Logger.WriteLog(ex);
+                return false;
             }
         }
 
@@ -1342,7 +1346,7 @@ namespace Scales.DataBase
         {
             using (var db = new SqlDataBase(GetConnectionString()))
             {
-                var list = db.Weighings.Where(a => a.Saved).OrderByDescending(a => a.Id).Skip(offer).Take(count).ToList();
+                var list = db.Weighings.Where(a => a.Saved || !fileterOptions.OnlySaved).OrderByDescending(a => a.Id).Skip(offer).Take(count).ToList();
                 var result = new List<WeightLabels>();
                 foreach (var weighings in list)
                 {
@@ -1358,7 +1362,7 @@ namespace Scales.DataBase
         {
             using (var db = new SqlDataBase(GetConnectionString()))
             {
-                return db.Weighings.Count(a => a.Saved);
+                return db.Weighings.Count(a => a.Saved || !fileterOptions.OnlySaved);
             }
         }
 

@@ -174,11 +174,11 @@ namespace Scales.Manager
         }
 
         /// <summary>
-        /// StopBits.One maps to 1 and StopBits.Two to 2. Any other value maps to 2.
+        /// StopBits.One maps to 1. Any other value maps to 2.
         /// </summary>
         public override void UpdateComPortSettings(ConnectSettingsData set)
         {
-            int stop = set.StopBit == System.IO.Ports.StopBits.One ? 1 : (set.StopBit == System.IO.Ports.StopBits.Two) ? 2 : 2;
+            int stop = set.StopBit == System.IO.Ports.StopBits.One ? 1 : 2;
             this.Settings = $"{set.ComPort.ToUpper()} {set.Bod}  {set.DataBit} {set.Parity} {stop}";
         }
 

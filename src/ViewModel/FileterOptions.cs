@@ -2,5 +2,6 @@ namespace Scales.ViewModel
 {
     public class FileterOptions
     {
+        public bool OnlySaved { get; set; } = true;
     }
 }

@@ -50,7 +50,7 @@ namespace Scales.ViewModel
         private ImportWindowViewModel _importWindowContext;
         private ImportWindow _importWindow;
         private ExportWindow _exportWindow;
-        private bool _onlySaved;
+        private bool _onlySaved = true;
         private ObservableCollection<WeightLabels>_pageItems;
         private readonly IUserSaveSafe _saveSafe;
         private readonly IAutoCompleteProvider autoCompleteProvider;
@@ -359,6 +359,7 @@ namespace Scales.ViewModel
             set
             {
                 _onlySaved = value;
+                FileterOptions.OnlySaved = value;
                 UpdatePage(true);
                 OnPropertyChanged("OnlySaved");
             }

@@ -203,8 +203,7 @@ namespace Scales.ViewModel {
 			// name; cancelling exports nothing.
 			saveFileDialog.FileOk += (sender, e) => {
 				var fileName = saveFileDialog.FileName;
-				_dbm.ExportAutoComleteData(fileName);
-				MessageBox.Show("Данные успешно экспартированы.");
+				MessageBox.Show(_dbm.ExportAutoComleteData(fileName) ? "Данные успешно экспартированы." : "Не удалось экспортировать данные.");
 
 			};
 			saveFileDialog.ShowDialog();
@@ -228,8 +227,7 @@ namespace Scales.ViewModel {
 			// Import, like export, runs only once the user confirms a file in the dialog.
 			saveFileDialog.FileOk += (sender, e) => {
 				var fileName = saveFileDialog.FileName;
-				_dbm.ImportAutoComleteData(fileName);
-				MessageBox.Show("Данные успешно импортированы.");
+				MessageBox.Show(_dbm.ImportAutoComleteData(fileName) ? "Данные успешно импортированы." : "Не удалось импортировать данные.");
 
 			};
 			saveFileDialog.ShowDialog();

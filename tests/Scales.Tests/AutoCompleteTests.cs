@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Scales.DataBase;
 using Scales.Entity;
@@ -111,11 +112,14 @@ namespace Scales.Tests
                 var db = new LiteDataBase(store, new SaveSafe());
                 db.SaveTruckAutoComplete(Truck("А001АА22"));
                 db.SaveTrailerAutoComplete(new TrailerAutoComplete { TrailerRegMark = "АА0001 22", TrailerOwnerAddress = "г. Образцово" });
-                db.ExportAutoComleteData("data.scacdb");
+                Assert.True(db.ExportAutoComleteData("data.scacdb"));
                 store.SaveWorkSpace(new WorkSpaceModel { Path = "./Other/" });
 
+                Assert.True(db.ImportAutoComleteData("data.scacdb"));
                 db.ImportAutoComleteData("data.scacdb");
-                db.ImportAutoComleteData("data.scacdb");
+                // A file that is no database is refused, not reported as imported.
+                File.WriteAllText("notes.scacdb", "текст");
+                Assert.False(db.ImportAutoComleteData("notes.scacdb"));
 
                 Assert.Equal("Иванов", db.GetTruckAutoComplete("А001АА22").DriverName);
                 Assert.Single(db.GetTruckAutoComplete());

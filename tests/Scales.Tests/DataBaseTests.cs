@@ -149,6 +149,7 @@ namespace Scales.Tests
 
                 Assert.Equal(2, last.WeighingOptions.ActNumber);
                 Assert.Equal(2, db.GetWeighingsCount(new FileterOptions()));
+                Assert.Equal(3, db.GetWeighingsCount(new FileterOptions { OnlySaved = false }));
                 Assert.Equal(new[] { 2, 1 }, db.GetWeighingsLog(new FileterOptions(), 0, 10).Select(l => l.SavedId));
                 // The act lists the scales of the saved passes only.
                 Assert.Contains("Ф2", db.GetReportData(last.Id).ScalesInformation);
