@@ -24,6 +24,8 @@ namespace Scales.ViewModel
         private readonly IScalesMath _math;
         public const int CountInPage = 100;
 
+        private int LastPageIndex => (_totalRowsCount - 1) / CountInPage;
+
         private WeightLabels _LogSelectedItem;
         public FileterOptions FileterOptions { get; set; }
         private LogFormViewWindow logFormUser;
@@ -50,7 +52,6 @@ namespace Scales.ViewModel
         private ImportWindowViewModel _importWindowContext;
         private ImportWindow _importWindow;
         private ExportWindow _exportWindow;
-        private bool _onlySaved = true;
         private ObservableCollection<WeightLabels>_pageItems;
         private readonly IUserSaveSafe _saveSafe;
         private readonly IAutoCompleteProvider autoCompleteProvider;
@@ -72,15 +73,15 @@ namespace Scales.ViewModel
         public void UpdateLogList()
         {
             _totalRowsCount = _dbm.GetWeighingsCount(FileterOptions);
-            PageCountInt = (_totalRowsCount - 1) / CountInPage + 1;
+            PageCountInt = LastPageIndex + 1;
             List<WeightLabels> weighingsLog = _dbm.GetWeighingsLog(FileterOptions, CountInPage * _pageIndex, CountInPage);
             PageItems = new ObservableCollection<WeightLabels>(weighingsLog);
             ShowList = PageItems.Count > 0;
 
             ToStartEnable = _pageIndex != 0;
             ToPrevEnable = _pageIndex != 0;
-            ToNextEnable = _pageIndex != (_totalRowsCount - 1) / CountInPage;
-            ToEndEnable = _pageIndex != (_totalRowsCount - 1) / CountInPage;
+            ToNextEnable = _pageIndex != LastPageIndex;
+            ToEndEnable = _pageIndex != LastPageIndex;
         }
 
         public ICommand ExitCommand
@@ -214,7 +215,7 @@ namespace Scales.ViewModel
         private void ToEnd()
 
         {
-            _pageIndex = (_totalRowsCount - 1) / CountInPage;
+            _pageIndex = LastPageIndex;
             UpdatePage();
         }
 
@@ -234,11 +235,11 @@ namespace Scales.ViewModel
             if (updateCount)
             {
                 _totalRowsCount = _dbm.GetWeighingsCount(FileterOptions);
-                PageCountInt = (_totalRowsCount - 1) / CountInPage + 1;
+                PageCountInt = LastPageIndex + 1;
             }
 
             OnPropertyChanged("PageNumber");
-            if (_pageIndex > (_totalRowsCount - 1) / CountInPage)
+            if (_pageIndex > LastPageIndex)
             {
                 ToEnd();
                 return;
@@ -246,8 +247,8 @@ namespace Scales.ViewModel
 
             ToStartEnable = _pageIndex != 0;
             ToPrevEnable = _pageIndex != 0;
-            ToNextEnable = _pageIndex != (_totalRowsCount - 1) / CountInPage;
-            ToEndEnable = _pageIndex != (_totalRowsCount - 1) / CountInPage;
+            ToNextEnable = _pageIndex != LastPageIndex;
+            ToEndEnable = _pageIndex != LastPageIndex;
 
             List<WeightLabels> weighingsLog = _dbm.GetWeighingsLog(FileterOptions, CountInPage * _pageIndex, CountInPage);
 
@@ -355,10 +356,9 @@ namespace Scales.ViewModel
 
         public bool OnlySaved
         {
-            get { return _onlySaved; }
+            get { return FileterOptions.OnlySaved; }
             set
             {
-                _onlySaved = value;
                 FileterOptions.OnlySaved = value;
                 UpdatePage(true);
                 OnPropertyChanged("OnlySaved");
