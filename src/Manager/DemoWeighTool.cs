@@ -42,18 +42,18 @@ namespace Scales.Manager
         public override void Work(WeighingPoint point)
         {
             Thread.Sleep(50);
-            string tt = $"w{point.WorkNumber}";
-            if (Data != null && Data.ContainsKey(tt))
+            string key = $"w{point.WorkNumber}";
+            if (Data != null && Data.ContainsKey(key))
             {
-                var zz = Data[tt];
+                var emulationData = Data[key];
                 point.ResultModel = new PainoTieto
                 {
                     tila = WeightResult.EI_PUNNITUSTA,
-                    Weight = zz.Result ?? 0,
+                    Weight = emulationData.Result ?? 0,
                     kg = true,
                     Step = 1
                 };
-                point.Sucess = zz.Sucess;
+                point.Sucess = emulationData.Sucess;
             }
             else
             {

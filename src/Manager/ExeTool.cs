@@ -61,10 +61,10 @@ namespace Scales.Manager
                         {
                             process.Kill();
                         }
-                        var hh = process.StandardOutput;
-                        if (!hh.EndOfStream)
+                        var output = process.StandardOutput;
+                        if (!output.EndOfStream)
                         {
-                            outLine = hh.ReadLine();
+                            outLine = output.ReadLine();
                             // A line with a non-zero code gives false with the driver's message.
                             // ParceOutLine may also throw on a bad format, which the outer catch
                             // turns into false.
@@ -78,16 +78,16 @@ namespace Scales.Manager
                         {
                             process.Kill();
                         }
-                        catch(Exception zz) {
-                            Debug.WriteLine(zz.Message);
+                        catch(Exception ex) {
+                            Debug.WriteLine(ex.Message);
                         }
                         try
                         {
                             process.Close();
                         }
-                        catch (Exception zz)
+                        catch (Exception ex)
                         {
-                            Debug.WriteLine(zz.Message);
+                            Debug.WriteLine(ex.Message);
                         }
                         // sucess is reset at the start of each run, so only this run's output
                         // can make this branch succeed.
@@ -122,21 +122,21 @@ namespace Scales.Manager
         /// </summary>
         private bool ParceOutLine()
         {
-            string[] lines = outLine.Split(';');
-            Result = Convert.ToInt32(lines[0]);
+            string[] parts = outLine.Split(';');
+            Result = Convert.ToInt32(parts[0]);
             if (Result == 0) //Значит все ок
             {
-                for (int i = 1; i < lines.Length; i++)
+                for (int i = 1; i < parts.Length; i++)
                 {
-                    var dd = lines[i].Split(',');
-                    int sucess = Convert.ToInt32(dd[1]);
+                    var fields = parts[i].Split(',');
+                    int status = Convert.ToInt32(fields[1]);
                     Results.Add(new PainoTieto()
                     {
-                        PointNumber = Convert.ToInt32(dd[0]),
+                        PointNumber = Convert.ToInt32(fields[0]),
                         kg = true,
-                        Sucess = sucess == 0,
+                        Sucess = status == 0,
                         Step = 1,
-                        Weight = Convert.ToInt32(dd[2])
+                        Weight = Convert.ToInt32(fields[2])
                     });
                 }
                 return true;
@@ -144,7 +144,7 @@ namespace Scales.Manager
             else//Ошибка
             {
 
-                ErrorMessage = lines[1];
+                ErrorMessage = parts[1];
                 return false;
             }
         }
@@ -165,11 +165,11 @@ namespace Scales.Manager
         /// </summary>
         public override void Work(WeighingPoint point)
         {
-            var rr = Results.FirstOrDefault(a => a.PointNumber == point.WorkNumber);
-            if (rr != null)
+            var pointResult = Results.FirstOrDefault(a => a.PointNumber == point.WorkNumber);
+            if (pointResult != null)
             {
-                point.ResultModel = rr;
-                point.Sucess = rr.Sucess;
+                point.ResultModel = pointResult;
+                point.Sucess = pointResult.Sucess;
             }
         }
 

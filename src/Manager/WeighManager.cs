@@ -19,12 +19,12 @@ namespace Scales.Manager
 
         AbstractWeighTool realTool = new ExeTool();
 
-        private IUserSaveSafe _self;
+        private IUserSaveSafe _saveSafe;
         public WeighManager(IDataBase db, IUserSaveSafe safe)
         {
             try
             {
-                _self = safe;
+                _saveSafe = safe;
                 _db = db;
             }
             catch (Exception)
@@ -49,7 +49,7 @@ namespace Scales.Manager
         bool connectUpdate=false;
         public void Weigh()
         {
-            var tool = GetWTool();
+            var tool = GetWeighTool();
 
             if (connectUpdate)
                 tool.UpdateComPortSettings(_connectSetting);
@@ -58,10 +58,10 @@ namespace Scales.Manager
             _thread.Start();
         }
 
-        AbstractWeighTool GetWTool()
+        AbstractWeighTool GetWeighTool()
         {
             if (_db.GetAppSettingsModel().IsEmulationMode
-                && _self.User.Role == (long)UserRoles.Admin)
+                && _saveSafe.User.Role == (long)UserRoles.Admin)
             {
                 return demoTool;
             }
@@ -73,7 +73,7 @@ namespace Scales.Manager
             AbstractWeighTool tool = null;
             try
             {
-                tool = GetWTool();
+                tool = GetWeighTool();
                 if (tool.PreWeigh(Points))
                 {
                     for (int i = 0; i < Points.Count * 3; i++)

@@ -76,7 +76,7 @@ namespace Scales.Manager
                 }
                 return true;
             }
-            catch (Exception ecx)
+            catch (Exception)
             {
                 ErrorMessage = "Com port не открыт";
                 return false;
@@ -130,7 +130,7 @@ namespace Scales.Manager
                         liikkuu = true;
                     }
                 }
-                catch (Exception ecx)
+                catch (Exception)
                 {
                     arvot[i] = new PainoViesti();
                     arvot[i].virhe = true;
@@ -181,18 +181,17 @@ namespace Scales.Manager
 
         static string GetPingText(String sanomaNumero)
         {
-            Int32 summa = ((Int32)256 + sanomaNumero[0] + sanomaNumero[1] + c13) % 256;
+            Int32 summa = (256 + sanomaNumero[0] + sanomaNumero[1] + c13) % 256;
 
             char tark = (char)(256 - summa);
 
-            string t1 = c2 + "*0MW" + sanomaNumero + c13 + tark;
-            return t1;
+            return c2 + "*0MW" + sanomaNumero + c13 + tark;
         }
 
         string GetWorkText(int vaakanumero)
         {
             char vn = (char)(vaakanumero + 0x30);
-            char tark = (char)((256 - (2 + vn + '0' + '?' + 'M' + c13) % 256) % 256);
+            char tark = (char)((256 - (c2 + vn + '0' + '?' + 'M' + c13) % 256) % 256);
 
             return c2 + vn.ToString() + "0?M" + c13 + tark;
         }
