@@ -26,9 +26,9 @@ namespace Scales.Models
         {
             return new List<RoleModel>
             {
-                new RoleModel { Id = 1, RoleName = "Админ", Export = true, Import = true, CanCreateUser = true},
-                new RoleModel {Id = 2, RoleName = "Менаджер", Export = true, Import = false, CanCreateUser = false},
-                new RoleModel {Id = 3, RoleName = "Пользователь", Export = false, Import = false, CanCreateUser = false},
+                new RoleModel { Id = (int)UserRoles.Admin, RoleName = "Админ", Export = true, Import = true, CanCreateUser = true},
+                new RoleModel {Id = (int)UserRoles.Manager, RoleName = "Менаджер", Export = true, Import = false, CanCreateUser = false},
+                new RoleModel {Id = (int)UserRoles.User, RoleName = "Пользователь", Export = false, Import = false, CanCreateUser = false},
             };
         }
     }

@@ -30,12 +30,12 @@ namespace Scales.Models
         public int Id { get; set; }
         public string Name { get; set; }
         public int Length { get; set; }
-        public double LoadBearingCapacity { get => GetRoadType(); }
+        public double LoadBearingCapacity { get => GetLoadBearingCapacity(); }
         /// <summary>
         /// Maps the road class to its capacity value, for example RoadType115 to 11.5. An unknown
         /// class gives 0, which makes IsValid return false.
         /// </summary>
-        private double GetRoadType()
+        private double GetLoadBearingCapacity()
         {
             switch (RoadType)
             {
@@ -120,7 +120,7 @@ namespace Scales.Models
             TruckOptions.TruckBrand = "ИСУЗДУ";
             TruckOptions.TruckModel = "b340";
             TruckOptions.TruckRegMark = "P186YY22";
-            AxisOptions = Enumerable.Select(Enumerable.Range(0, 14), (a, i) => new AxisOption(i)).ToList();
+            AxisOptions = Enumerable.Range(0, 14).Select(i => new AxisOption(i)).ToList();
             ActNumber = 683;
             CargoType = CargoTypes.Divisible;
             WeigherPlace = "г.Образцово, Примерный тракт, 1";
