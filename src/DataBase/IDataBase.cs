@@ -21,7 +21,7 @@ namespace Scales.DataBase
 		/// <summary>
 		/// Takes the workspace model rather than a bare path.
 		/// </summary>
-		void CreateDatabaseIfNotExists(WorkSpaceModel path);
+		void CreateDatabaseIfNotExists(WorkSpaceModel workSpace);
 
 		void Migration(string path);
 
@@ -33,7 +33,7 @@ namespace Scales.DataBase
 
 		UserModel AddUser(UserModel user);
 
-		void SaveValue(string weighername, object value);
+		void SaveValue(string name, object value);
 
 		T GetValue<T>(string name);
 
@@ -62,9 +62,9 @@ namespace Scales.DataBase
 		WeighingModel GetWeighing(int id);
 
 		/// <summary>
-		/// Takes scale ids and returns an int array.
+		/// Takes scale work numbers and returns those that match no undeleted scale.
 		/// </summary>
-		int[] NotExistsScales(int[] toArray);
+		int[] NotExistsScales(int[] workNumbers);
 
 		int ScalesCount();
 
@@ -76,7 +76,7 @@ namespace Scales.DataBase
 		/// Paging is given as an offset and a count. Pair it with GetWeighingsCount using the same
 		/// filter to get the total.
 		/// </summary>
-		List<WeightLabels> GetWeighingsLog(FileterOptions fileter, int offer, int count);
+		List<WeightLabels> GetWeighingsLog(FileterOptions fileter, int offset, int count);
 
 		int GetWeighingsCount(FileterOptions fileterOptions);
 

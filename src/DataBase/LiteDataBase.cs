@@ -27,7 +27,7 @@ namespace Scales.DataBase
     /// </summary>
     internal class LiteDataBase : IDataBase
     {
-        private readonly object _obj = new object();
+        private readonly object _appSettingsLock = new object();
 
         private AppSettingsModel _appSettingsModel;
         private const string Connectsettings = "ConnectSettings";
@@ -155,12 +155,12 @@ namespace Scales.DataBase
                 {
                     connection.Configuration.AutoDetectChangesEnabled = false;
 
-                    using (var exportdb = new SqlDataBase($"metadata=res://*/LiteEntity.SqLite.csdl|res://*/LiteEntity.SqLite.ssdl|res://*/LiteEntity.SqLite.msl;provider=System.Data.SQLite.EF6;provider connection string='data source=\"{fileName}\"'", true))
+                    using (var importdb = new SqlDataBase($"metadata=res://*/LiteEntity.SqLite.csdl|res://*/LiteEntity.SqLite.ssdl|res://*/LiteEntity.SqLite.msl;provider=System.Data.SQLite.EF6;provider connection string='data source=\"{fileName}\"'", true))
                     {
-                        exportdb.Configuration.AutoDetectChangesEnabled = false;
+                        importdb.Configuration.AutoDetectChangesEnabled = false;
 
                         var existsTrailers = connection.AutoCompeteTrailer.ToList();
-                        var trailers = exportdb.AutoCompeteTrailer.ToList().Where(a => existsTrailers.All(b => b.TrailerRegMark != a.TrailerRegMark)).Select(a => new AutoCompeteTrailer()
+                        var trailers = importdb.AutoCompeteTrailer.ToList().Where(a => existsTrailers.All(b => b.TrailerRegMark != a.TrailerRegMark)).Select(a => new AutoCompeteTrailer()
                         {
                             TrailerOwnerAddress = a.TrailerOwnerAddress,
                             TrailerModel = a.TrailerModel,
@@ -173,7 +173,7 @@ namespace Scales.DataBase
                         connection.SaveChanges();
 
                         var existsDrivers = connection.AutoCompeteDriver.ToList();
-                        var drivers = exportdb.AutoCompeteDriver.ToList().Where(b => existsDrivers.All(a => a.DriverLicenseNumber != b.DriverLicenseNumber)).Select(a => new AutoCompeteDriver()
+                        var drivers = importdb.AutoCompeteDriver.ToList().Where(b => existsDrivers.All(a => a.DriverLicenseNumber != b.DriverLicenseNumber)).Select(a => new AutoCompeteDriver()
                         {
                             DriverName = a.DriverName,
                             DriverLicenseNumber = a.DriverLicenseNumber
@@ -181,17 +181,17 @@ namespace Scales.DataBase
                         connection.AutoCompeteDriver.AddRange(drivers);
                         connection.SaveChanges();
 
-                        var activeTrucks = exportdb.AutoCompeteTruck.ToList();
+                        var activeTrucks = importdb.AutoCompeteTruck.ToList();
                         var trucks = connection.AutoCompeteTruck.ToList();
 
                         existsDrivers = connection.AutoCompeteDriver.ToList();
-                        var exportTrucks = new List<AutoCompeteTruck>();
+                        var importTrucks = new List<AutoCompeteTruck>();
                         foreach (var a in activeTrucks)
                         {
                             if (trucks.All(b => b.TruckRegMark != a.TruckRegMark))
                             {
                                 var licenseNumber = a.AutoCompeteDriver?.DriverLicenseNumber;
-                                exportTrucks.Add(new AutoCompeteTruck()
+                                importTrucks.Add(new AutoCompeteTruck()
                                 {
                                     TruckRegMark = a.TruckRegMark,
                                     TruckOwnerAddress = a.TruckOwnerAddress,
@@ -203,7 +203,7 @@ namespace Scales.DataBase
                                 });
                             }
                         }
-                        connection.AutoCompeteTruck.AddRange(exportTrucks);
+                        connection.AutoCompeteTruck.AddRange(importTrucks);
                         connection.SaveChanges();
                     }
 
@@ -266,7 +266,7 @@ namespace Scales.DataBase
 
         public AppSettingsModel GetAppSettingsModel()
         {
-            lock (_obj)
+            lock (_appSettingsLock)
             {
                 if (_appSettingsModel != null) return _appSettingsModel;
                 _appSettingsModel = GetValue<AppSettingsModel>(AppSettingsKey)
@@ -348,15 +348,15 @@ namespace Scales.DataBase
 
             if (isTableExists(dbConnection, "VersionTable"))
             {
-                var instanceSql = "SELECT Version FROM VersionTable";
-                var instanceCommand = new SQLiteCommand(instanceSql, dbConnection);
-                var instanceReader = instanceCommand.ExecuteReader();
+                var sql = "SELECT Version FROM VersionTable";
+                var command = new SQLiteCommand(sql, dbConnection);
+                var reader = command.ExecuteReader();
 
-                if (instanceReader.Read())
+                if (reader.Read())
                 {
-                    version = instanceReader.GetInt32(0);
+                    version = reader.GetInt32(0);
                 }
-                instanceReader.Close();
+                reader.Close();
             }
             return version;
         }
@@ -397,15 +397,15 @@ namespace Scales.DataBase
             if (tableName == null || db == null) { return false; }
             var sql =
                 "SELECT COUNT(*) FROM sqlite_master WHERE type = 'table' AND name = @tableName";
-            var instanceCommand = new SQLiteCommand(sql, db);
-            instanceCommand.Parameters.AddWithValue("@tableName", tableName);
-            var instanceReader = instanceCommand.ExecuteReader(CommandBehavior.Default);
+            var command = new SQLiteCommand(sql, db);
+            command.Parameters.AddWithValue("@tableName", tableName);
+            var reader = command.ExecuteReader(CommandBehavior.Default);
             var result = 0;
-            if (instanceReader.Read())
+            if (reader.Read())
             {
-                result = instanceReader.GetInt32(0);
+                result = reader.GetInt32(0);
             }
-            instanceReader.Close();
+            reader.Close();
             return result > 0;
         }
 
@@ -462,7 +462,7 @@ namespace Scales.DataBase
                            {
                                new RoleModel
                                {
-                                   Id = 1,
+                                   Id = (int)UserRoles.Admin,
                                    CanCreateUser = true,
                                    Export = true,
                                    Import = true,
@@ -470,7 +470,7 @@ namespace Scales.DataBase
                                },
                                new RoleModel
                                {
-                                   Id = 2,
+                                   Id = (int)UserRoles.Manager,
                                    CanCreateUser = false,
                                    Export = false,
                                    Import = false,
@@ -639,7 +639,7 @@ namespace Scales.DataBase
                                          Login = "Администратор",
                                          Password = "123456".Md5Hash(),
                                          Blocked = false,
-                                         Role = 1,
+                                         Role = (long)UserRoles.Admin,
                                          PasswordLength = "123456".Length
                                      });
                         db.SaveChanges();
@@ -741,8 +741,7 @@ namespace Scales.DataBase
         {
             using (var db = new SqlDataBase(GetConnectionString()))
             {
-                var toList = db.AutoCompeteDriver.Select(a => a.DriverName).ToList().Where(a => !string.IsNullOrWhiteSpace(a));
-                return toList.ToList();
+                return db.AutoCompeteDriver.Select(a => a.DriverName).ToList().Where(a => !string.IsNullOrWhiteSpace(a)).ToList();
             }
         }
 
@@ -1062,14 +1061,12 @@ namespace Scales.DataBase
         {
             using (var connection = new SqlDataBase(GetConnectionString()))
             {
-                var driver = connection.AutoCompeteDriver.Where(a => a.DriverLicenseNumber != null && a.DriverName != null).Select(a => new AutoCompleteDriverLicenseNumber()
+                return connection.AutoCompeteDriver.Where(a => a.DriverLicenseNumber != null && a.DriverName != null).Select(a => new AutoCompleteDriverLicenseNumber()
                 {
                     Id = a.Id,
                     DriverLicenseNumber = a.DriverLicenseNumber,
                     DriverName = a.DriverName
                 }).ToList().DistinctBy(a => a.ToString()).ToList();
-
-                return driver;
             }
         }
 
@@ -1101,10 +1098,10 @@ namespace Scales.DataBase
         {
             using (var db = new SqlDataBase(GetConnectionString()))
             {
-                var lits = db.AutoCompeteTrailer.FirstOrDefault(a=>a.Id == selectedItem.Id);
-                if (lits != null)
+                var trailer = db.AutoCompeteTrailer.FirstOrDefault(a=>a.Id == selectedItem.Id);
+                if (trailer != null)
                 {
-                    db.AutoCompeteTrailer.Remove(lits);
+                    db.AutoCompeteTrailer.Remove(trailer);
                     db.SaveChanges();
                 }
             }
@@ -1114,10 +1111,10 @@ namespace Scales.DataBase
         {
             using (var db = new SqlDataBase(GetConnectionString()))
             {
-                var lits = db.AutoCompeteDriver.Where(a => a.DriverName == selectedItem.DriverName && a.DriverLicenseNumber == selectedItem.DriverLicenseNumber).ToList();
-                if (lits.Any())
+                var drivers = db.AutoCompeteDriver.Where(a => a.DriverName == selectedItem.DriverName && a.DriverLicenseNumber == selectedItem.DriverLicenseNumber).ToList();
+                if (drivers.Any())
                 {
-                    db.AutoCompeteDriver.RemoveRange(lits);
+                    db.AutoCompeteDriver.RemoveRange(drivers);
                     db.SaveChanges();
                 }
             }
@@ -1127,10 +1124,10 @@ namespace Scales.DataBase
         {
             using (var db = new SqlDataBase(GetConnectionString()))
             {
-                var list = db.AutoCompeteTruck.FirstOrDefault(a => a.Id == selectedItem.Id);
-                if (list != null)
+                var truck = db.AutoCompeteTruck.FirstOrDefault(a => a.Id == selectedItem.Id);
+                if (truck != null)
                 {
-                    db.AutoCompeteTruck.Remove(list);
+                    db.AutoCompeteTruck.Remove(truck);
                     db.SaveChanges();
                 }
             }
@@ -1142,8 +1139,7 @@ namespace Scales.DataBase
             {
                 try
                 {
-                    var toList = connection.RoadSection.ToList();
-                    var result = toList.TrySelect(a => new RoadSectionModel
+                    return connection.RoadSection.ToList().TrySelect(a => new RoadSectionModel
                                                        {
                                                            Id = (int) a.Id,
                                                            Length = (int) a.Length,
@@ -1155,7 +1151,6 @@ namespace Scales.DataBase
                                                       Logger.WriteLog(e);
                                                   }).DistinctBy(a => a.Hash())
                                       .ToList();
-                    return result;
                 }
                 catch (Exception)
                 {
@@ -1257,14 +1252,14 @@ namespace Scales.DataBase
         /// <summary>
         /// Проверить наличие весов
         /// </summary>
-        /// <param name="toArray"></param>
+        /// <param name="workNumbers"></param>
         /// <returns></returns>
-        public int[] NotExistsScales(int[] toArray)
+        public int[] NotExistsScales(int[] workNumbers)
         {
             using (var connection = new SqlDataBase(GetConnectionString()))
             {
                 var scales = connection.Scales.Where(a => !a.Deleted).Select(a => a.WorkNumber).ToList();
-                return toArray.Where(a => !scales.Contains((short) a)).ToArray();
+                return workNumbers.Where(a => !scales.Contains((short) a)).ToArray();
             }
         }
 
@@ -1342,11 +1337,11 @@ namespace Scales.DataBase
             }
         }
 
-        public List<WeightLabels> GetWeighingsLog(FileterOptions fileterOptions, int offer, int count)
+        public List<WeightLabels> GetWeighingsLog(FileterOptions fileterOptions, int offset, int count)
         {
             using (var db = new SqlDataBase(GetConnectionString()))
             {
-                var list = db.Weighings.Where(a => a.Saved || !fileterOptions.OnlySaved).OrderByDescending(a => a.Id).Skip(offer).Take(count).ToList();
+                var list = db.Weighings.Where(a => a.Saved || !fileterOptions.OnlySaved).OrderByDescending(a => a.Id).Skip(offset).Take(count).ToList();
                 var result = new List<WeightLabels>();
                 foreach (var weighings in list)
                 {
@@ -1371,8 +1366,7 @@ namespace Scales.DataBase
             using (var db = new SqlDataBase(GetConnectionString()))
             {
                 var weighings = db.Weighings.Single(a => a.Id == id);
-                var weighingOptions = JsonConvert.DeserializeObject<WeighingOptions>(weighings.WeighingOptions);
-                return weighingOptions;
+                return JsonConvert.DeserializeObject<WeighingOptions>(weighings.WeighingOptions);
             }
         }
 
@@ -1382,7 +1376,7 @@ namespace Scales.DataBase
             {
                 var weighings = db.Weighings.Single(a => a.Id == id);
                 var weighingOptions = JsonConvert.DeserializeObject<WeighingOptions>(weighings.WeighingOptions);
-                var actData = new ActData()
+                return new ActData()
                               {
                                   OrganizationName = weighingOptions.OrganizationName,
                                   ActNumber = weighingOptions.ActNumber.ToString(),
@@ -1422,7 +1416,6 @@ namespace Scales.DataBase
                                           weighingOptions.AxisOptions.Select(a => a.PermissibleStandardAvailabilityPermits)) : null,
                                   PermissibleStandardList = new ObservableCollection<int>(weighingOptions.AxisOptions.Select(a => a.PermissibleStandard))
                               };
-                return actData;
             }
         }
 
@@ -1446,7 +1439,7 @@ namespace Scales.DataBase
         {
             using (var db = new SqlDataBase(GetConnectionString()))
             {
-                var weighingsExportModel = new WeighingsExportModel
+                return new WeighingsExportModel
                                            {
                                                ExportOptions = model,
                                                Installation = instanceModel,
@@ -1463,7 +1456,6 @@ namespace Scales.DataBase
                                                                                                                        SaveDate = a.SaveDate
                                                                                                                    }).ToList()
                                            };
-                return weighingsExportModel;
             }
         }
 
@@ -1496,7 +1488,7 @@ namespace Scales.DataBase
             using (var db = new SqlDataBase(GetConnectionString()))
             {
                 var query = db.Users.Where(a => !a.Deleted);
-                var result = query.Select(u => new UserModel()
+                return query.Select(u => new UserModel()
                                                {
                                                    Id = (int) u.Id,
                                                    Blocked = u.Blocked,
@@ -1506,7 +1498,6 @@ namespace Scales.DataBase
                                                    Role = (int) u.Role
                                                })
                                   .ToList();
-                return result;
             }
         }
 
@@ -1514,8 +1505,7 @@ namespace Scales.DataBase
         {
             var workspace = _workSpaceStore.GetWorkSpace();
             var path = workspace.GetDataBasePath(dbFileName);
-            string connectionString = $"data source=\"{path}\"";
-            return connectionString;
+            return $"data source=\"{path}\"";
         }
 
         /// <summary>

@@ -5,13 +5,13 @@ namespace Scales.ExportDataManager
 {
     public class ExportImportManager : IExportImportManager
     {
-        public void Export<T>(string path, ExportImportDataType type,T o)
+        public void Export<T>(string path, ExportImportDataType type,T data)
         {
             var key = ExportImportModel<T>.GetKeyForVersion(1);
-            var exportImportStruct = new ExportImportModel<T>(1, ExportImportDataType.Weighing, o);
+            var exportImportModel = new ExportImportModel<T>(1, ExportImportDataType.Weighing, data);
 
 
-            var text = JsonConvert.SerializeObject(exportImportStruct);
+            var text = JsonConvert.SerializeObject(exportImportModel);
             text = text.Replace(key, StringExtensions.Md5Hash(text));
             File.WriteAllText(path, text);
         }
@@ -37,10 +37,10 @@ namespace Scales.ExportDataManager
             
             try
             {
-                var exportImportStruct = JsonConvert.DeserializeObject<ExportImportModel<T>>(text);
-                if (exportImportStruct.IsValid(text))
+                var exportImportModel = JsonConvert.DeserializeObject<ExportImportModel<T>>(text);
+                if (exportImportModel.IsValid(text))
                 {
-                    return exportImportStruct.Data;
+                    return exportImportModel.Data;
 
                 }
             }

@@ -9,8 +9,8 @@ namespace Scales.LiteEntity
         {
 
         }
-        public SqlDataBase(string conectionString, bool test)
-            : base(conectionString)
+        public SqlDataBase(string connectionString, bool isEntityConnectionString)
+            : base(connectionString)
         {
 
         }

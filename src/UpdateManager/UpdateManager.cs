@@ -49,15 +49,12 @@ namespace Scales.UpdateManager
         private const string versionFilePath = "/Приложения/DordeRen/version.json";
         private const string BasePath = "/Приложения/DordeRen/";
 
-        private string _locatlVersionFileName = "versions.json";
+        private string _localVersionFileName = "versions.json";
 
 
         public UpdateManager()
         {
-            Assembly assemb = Assembly.GetExecutingAssembly();
-
-            Version ver = assemb.GetName().Version;
-            AppBuild = ver.Build;
+            AppBuild = Assembly.GetExecutingAssembly().GetName().Version.Build;
             StartManager();
         }
 
@@ -75,7 +72,7 @@ namespace Scales.UpdateManager
                 try
                 {
                     _sdk = new DiskSdkClient(AccessToken);
-                    FileStream file = File.Create(_locatlVersionFileName);
+                    FileStream file = File.Create(_localVersionFileName);
                     _sdk.DownloadFileAsync(versionFilePath, file, new AsyncProgress(ProgressAction), SdkOnDownloadCompleted);
                     started = true;
                 }
@@ -94,7 +91,7 @@ namespace Scales.UpdateManager
         {
             if (e.Error == null)
             {
-                string json = File.ReadAllText(_locatlVersionFileName);
+                string json = File.ReadAllText(_localVersionFileName);
                 AppUpdateData appData = JsonConvert.DeserializeObject<AppUpdateData>(json);
                 UpdateMap updateMapsItem = appData.UpdateMap.FirstOrDefault(a => a.FromVersion == AppBuild);
                 if (updateMapsItem != null)
