@@ -1,4 +1,3 @@
-using Scales.Disk.Sdk.Utils;
 using System;
 using System.Diagnostics.CodeAnalysis;
 
