@@ -121,12 +121,11 @@ namespace Scales.ViewModel
         public double ExcessPersent { get => _ExcessPersent; set { _ExcessPersent = value; OnPropertyChanged("ExcessPersent"); } }
 
         /// <summary>
-        /// Hides the inherited raise call behind a shorter name; the argument is the property name,
-        /// whatever the parameter is called.
+        /// Hides the inherited raise call behind a shorter name; the argument is the property name.
         /// </summary>
-        void OnPropertyChanged(string actnumber)
+        void OnPropertyChanged(string propertyName)
         {
-            RaisePropertyChanged(actnumber);
+            RaisePropertyChanged(propertyName);
         }
     }
 }

@@ -18,9 +18,9 @@ namespace Scales.ViewModel
         int _permissibleStandard;
         Visibility _visible;
 
-        void OnPropertyChange(string value)
+        void OnPropertyChange(string propertyName)
         {
-            RaisePropertyChanged(value);
+            RaisePropertyChanged(propertyName);
         }
 
         public AxisSettings(int index)

@@ -280,11 +280,10 @@ namespace Scales.ViewModel
             if (TopWeighingPoint != null && BottomWeighingPoint != null &&
                         TopWeighingPoint.Sucess && BottomWeighingPoint.Sucess)
             {
-                // The two side results are added and written with the invariant culture, so the
-                // decimal separator does not follow the user's locale. For example, 1200.5 and
-                // 1350 give "2550.5".
-                var totalWaight = (TopWeighingPoint.Result + BottomWeighingPoint.Result).Value;
-                CenterWeight = totalWaight.ToString(CultureInfo.InvariantCulture);
+                // The two side results are added and written with the invariant culture. For
+                // example, 1200 and 1350 give "2550".
+                var totalWeight = (TopWeighingPoint.Result + BottomWeighingPoint.Result).Value;
+                CenterWeight = totalWeight.ToString(CultureInfo.InvariantCulture);
                 // Rechecks the highlight after a full result, using the current point numbers and
                 // visibility.
                 OnBottomPointOrTopPointChange();

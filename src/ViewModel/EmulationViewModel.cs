@@ -47,8 +47,8 @@ namespace Scales.ViewModel
                 if (File.Exists(file))
                 {
                     var json = File.ReadAllText(file);
-                    var deserializeObject = JsonConvert.DeserializeObject<EmulationDatas>(json);
-                    var dataList = deserializeObject.Datas;
+                    var emulationDatas = JsonConvert.DeserializeObject<EmulationDatas>(json);
+                    var dataList = emulationDatas.Datas;
                     // Only scales whose WorkNumber has no entry in the file are appended, so saved
                     // flags are kept. A scale with a null WorkNumber is stored as 0.
                     var toAdd = (from a in scales

@@ -10,13 +10,13 @@ namespace Scales.ViewModel
     public class GlobalSettingsViewModel : DataBaseViewModel
     {
         private readonly GlobalSettings _settings;
-        private readonly IDataBase _dabaBase;
+        private readonly IDataBase _dataBase;
         private ICommand _saveGlobalCommand;
 
-        public GlobalSettingsViewModel(IDataBase dabaBase)
+        public GlobalSettingsViewModel(IDataBase dataBase)
         {
-            _dabaBase = dabaBase;
-            _settings = dabaBase.GetGlobalSettings().Copy();
+            _dataBase = dataBase;
+            _settings = dataBase.GetGlobalSettings().Copy();
 
         }
 
@@ -67,7 +67,7 @@ namespace Scales.ViewModel
 
         private void SaveGlobalCommand(Window window)
         {
-            _dabaBase.SaveGlobalSettings(_settings);
+            _dataBase.SaveGlobalSettings(_settings);
             window.Close();
         }
 

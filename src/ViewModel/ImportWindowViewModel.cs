@@ -115,10 +115,10 @@ namespace Scales.ViewModel
         {
             // A new thread per click; the buttons are disabled before it starts so the user cannot
             // start overlapping imports.
-            System.Threading.Thread Thread = new System.Threading.Thread(new System.Threading.ThreadStart(ImportRun));
+            System.Threading.Thread thread = new System.Threading.Thread(new System.Threading.ThreadStart(ImportRun));
             ExporerEnable = false;
             ImportBtnEnable = false;
-            Thread.Start();
+            thread.Start();
         }
 
         private void ImportRun()
@@ -130,7 +130,7 @@ namespace Scales.ViewModel
                 WeighingsExportModel model = ExportImportManager.Import<WeighingsExportModel>(FilePath, ExportImportDataType.Weighing);
                 if(model != null)
                     _dbm.ImportModel(model, saveSafe.User.Id);
-                // model != null is evaluated on the worker thread, so the UI only receives the flag.
+                // The UI thread receives only whether the file could be read.
                 _dispatcher.Invoke(new Action(() => EndImport(model != null)));
             }
             catch (Exception e)

@@ -20,7 +20,7 @@ namespace Scales.ViewModel
         private ICommand _exitCommand;
         private ICommand _exportCommand;
         private ICommand _importCommand;
-        private readonly IExportImportManager exportImportManage;
+        private readonly IExportImportManager exportImportManager;
         private readonly IScalesMath _math;
         public const int CountInPage = 100;
 
@@ -28,7 +28,7 @@ namespace Scales.ViewModel
 
         private WeightLabels _LogSelectedItem;
         public FileterOptions FileterOptions { get; set; }
-        private LogFormViewWindow logFormUser;
+        private LogFormViewWindow logFormWindow;
         private bool _ShowList;
         private ICommand _toStart;
         private ICommand _toEnd;
@@ -56,9 +56,9 @@ namespace Scales.ViewModel
         private readonly IUserSaveSafe _saveSafe;
         private readonly IAutoCompleteProvider autoCompleteProvider;
         private string _ReportHmtl;
-        public LogViewModel(IDataBase dbm, IExportImportManager exportImportManage, IUserSaveSafe saveSafe, IScalesMath math, IAutoCompleteProvider autoCompleteProvider) : base(dbm)
+        public LogViewModel(IDataBase dbm, IExportImportManager exportImportManager, IUserSaveSafe saveSafe, IScalesMath math, IAutoCompleteProvider autoCompleteProvider) : base(dbm)
         {
-            this.exportImportManage = exportImportManage;
+            this.exportImportManager = exportImportManager;
             this.autoCompleteProvider = autoCompleteProvider;
             _saveSafe = saveSafe;
             _math = math;
@@ -125,22 +125,22 @@ namespace Scales.ViewModel
             get { return _doubleClick ?? (_doubleClick = new ExceptionHandlingRelayCommand<WeightLabels>(DoubleClick)); }
         }
 
-        private void DoubleClick(WeightLabels e)
+        private void DoubleClick(WeightLabels label)
         {
-            OpenLogById(e.Id,e.SavedId);
+            OpenLogById(label.Id,label.SavedId);
         }
 
         private void OpenLogById(int id, int saveId)
         {
             var weighing = _dbm.GetWeighing(id);
-            var logFormUserViewModel = new FormViewModel(_dbm, _math, weighing,_saveSafe, autoCompleteProvider);
-            logFormUserViewModel.UpdateLogList += UpdateLogList;
-            logFormUser = new LogFormViewWindow
+            var logFormViewModel = new FormViewModel(_dbm, _math, weighing,_saveSafe, autoCompleteProvider);
+            logFormViewModel.UpdateLogList += UpdateLogList;
+            logFormWindow = new LogFormViewWindow
             {
-                DataContext = logFormUserViewModel,
+                DataContext = logFormViewModel,
                 Title = string.Format("Взвешивание №{0} Дата взвешивания: {1:g}", saveId, weighing.WeighingsDate)
             };
-            logFormUser.Show();
+            logFormWindow.Show();
         }
     
         public bool ShawLabel
@@ -374,7 +374,7 @@ namespace Scales.ViewModel
         {
             get
             {
-                return _exportWindowViewModelContext ?? (_exportWindowViewModelContext = new ExportWindowViewModel(_dbm, exportImportManage, _saveSafe));
+                return _exportWindowViewModelContext ?? (_exportWindowViewModelContext = new ExportWindowViewModel(_dbm, exportImportManager, _saveSafe));
             }
             set { _exportWindowViewModelContext = value; }
         }
@@ -450,8 +450,7 @@ namespace Scales.ViewModel
 
         private WeightReportViewModel GetTractorWeightReport()
         {
-            var model = new WeightReportViewModel("Грузовик (кг.)");
-            return model;
+            return new WeightReportViewModel("Грузовик (кг.)");
         }
  
         public WeightReportViewModel SelectedTrailer
@@ -461,15 +460,14 @@ namespace Scales.ViewModel
 
         private WeightReportViewModel GetTrailerWeightReport()
         {
-            var model = new WeightReportViewModel("Прицеп (кг.)");
-            return model;
+            return new WeightReportViewModel("Прицеп (кг.)");
         }
 
         private ImportWindowViewModel CreateImportWindow()
         {
             ImportWindowViewModel context =
                 _importWindowContext =
-                    new ImportWindowViewModel(_dbm, exportImportManage, _saveSafe);
+                    new ImportWindowViewModel(_dbm, exportImportManager, _saveSafe);
             context.import += UpdateLogList;
             return context;
         }
@@ -502,9 +500,9 @@ namespace Scales.ViewModel
             ExportWindowContext = null;
         }
 
-        private void ExitButtonClick(Window wind)
+        private void ExitButtonClick(Window window)
         {
-            wind.Close();
+            window.Close();
         }
 
         public void Activated(object sender, EventArgs e)

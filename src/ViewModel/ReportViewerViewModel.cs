@@ -31,9 +31,9 @@ namespace Scales.ViewModel
         {
             try
             {
-                var res = File.ReadAllText(templatePath);
-                var reportTemplate = Razor.Parse(res, options);
-                HtmlToDisplay = reportTemplate.Replace("<html>", "<html> <style type=\"text/css\" media=\"print\" > @page { size: auto; margin: 0; } </style> ");
+                var templateText = File.ReadAllText(templatePath);
+                var reportHtml = Razor.Parse(templateText, options);
+                HtmlToDisplay = reportHtml.Replace("<html>", "<html> <style type=\"text/css\" media=\"print\" > @page { size: auto; margin: 0; } </style> ");
             }
             catch (Exception e)
             {
@@ -59,7 +59,7 @@ namespace Scales.ViewModel
 
         public ICommand SaveCommand
         {
-            get { return _save ?? (_save = new ExceptionHandlingRelayCommand<FlowDocument>(SaveDocumentToXaml)); }
+            get { return _save ?? (_save = new ExceptionHandlingRelayCommand<FlowDocument>(SaveDocumentToXps)); }
         }
 
         public ActData Act { get; set; }
@@ -70,9 +70,9 @@ namespace Scales.ViewModel
 
             try
             {
-                var w = new System.Windows.Forms.WebBrowser();
-                w.DocumentCompleted += (s, e) => ((System.Windows.Forms.WebBrowser) s).ShowPrintPreviewDialog();
-                w.DocumentText = HtmlToDisplay;
+                var browser = new System.Windows.Forms.WebBrowser();
+                browser.DocumentCompleted += (s, e) => ((System.Windows.Forms.WebBrowser) s).ShowPrintPreviewDialog();
+                browser.DocumentText = HtmlToDisplay;
             }
             catch (Exception)
             {
@@ -116,7 +116,7 @@ namespace Scales.ViewModel
                 XamlTemplatePrinter.AdjustFlowDocumentToPage(paginatorSource.DocumentPaginator, printQueue));
         }
 
-        private void SaveDocumentToXaml(FlowDocument document)
+        private void SaveDocumentToXps(FlowDocument document)
         {
             var paginatorSource = (IDocumentPaginatorSource)document;
 

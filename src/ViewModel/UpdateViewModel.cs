@@ -44,10 +44,10 @@ namespace Scales.ViewModel
         /// The first argument is taken as bytes done and the second as the total; both replace the
         /// bar's value and maximum on every report.
         /// </summary>
-        private void Manager_UpdateProgress(ulong arg1, ulong arg2)
+        private void Manager_UpdateProgress(ulong current, ulong total)
         {
-            ProgressValue = arg1;
-            ProgressMaximum = arg2;
+            ProgressValue = current;
+            ProgressMaximum = total;
         }
 
 

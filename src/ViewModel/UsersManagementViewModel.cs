@@ -137,7 +137,7 @@ namespace Scales.ViewModel
 
         public ICommand CancelMethodCommand
         {
-            get { return _cancelMethodCommand ?? (_cancelMethodCommand = new ExceptionHandlingRelayCommand(СanсelMethod)); }
+            get { return _cancelMethodCommand ?? (_cancelMethodCommand = new ExceptionHandlingRelayCommand(CancelMethod)); }
         }
 
         public UserModel SelectedUser
@@ -201,7 +201,7 @@ namespace Scales.ViewModel
 
         public RoleModel SelectedRoles { get; set; }
 
-        private void СanсelMethod()
+        private void CancelMethod()
         {   
             SelectableList = true;
             if(AddUserChecked) AddUserChecked = false;
@@ -255,7 +255,7 @@ namespace Scales.ViewModel
                 return;
             }
 
-            if (Users.Any(userse => userse.Login==UserFieldText))
+            if (Users.Any(user => user.Login==UserFieldText))
             {
                 MessageBox.Show(Settings.UserLoginExistError);
                 return;

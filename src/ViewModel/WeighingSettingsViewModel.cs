@@ -45,20 +45,20 @@ namespace Scales.ViewModel
             {
                 case nameof(NewScaleWorkNumber):
                 case nameof(NewScaleFactoryNumber):
-                case "NewScaleСertificateNumber":
+                case "NewScaleCertificateNumber":
                 case nameof(NewScaleValidDate):
                     bool isWorkNumberHasValue = EditableScale.WorkNumber.HasValue;
                     bool isFactoryNumberNotNull = EditableScale.FactoryNumber != null;
                     bool isCertificateNumberNotNull = EditableScale.SerialNumber != null;
-                    bool isValidDateChossen = EditableScale.ValidDate > DateTime.Now.Date;
-                    bool isWorkNumberNotUnick = Scales
+                    bool isValidDateChosen = EditableScale.ValidDate > DateTime.Now.Date;
+                    bool isWorkNumberNotUnique = Scales
                         .Where(a => a.Id != EditableScale.Id)
                         .Any(a => a.WorkNumber == EditableScale.WorkNumber);
                     bool isSaveEnable = isWorkNumberHasValue &&
                         isFactoryNumberNotNull &&
                         isCertificateNumberNotNull &&
-                        isValidDateChossen &&
-                        !isWorkNumberNotUnick;
+                        isValidDateChosen &&
+                        !isWorkNumberNotUnique;
                     IsSaveEnable = isSaveEnable;
                     break;
             }
@@ -148,7 +148,7 @@ namespace Scales.ViewModel
             set
             {
                 EditableScale.SerialNumber = value;
-                OnPropertyChanged("NewScaleСertificateNumber");
+                OnPropertyChanged("NewScaleCertificateNumber");
             }
         }
 

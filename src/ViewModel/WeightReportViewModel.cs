@@ -13,7 +13,7 @@ namespace Scales.ViewModel
         {
             TransportType = transportType;
             AxisLine =
-                new ObservableCollection<AxisLine>(Enumerable.Range(0, 7).Select((a, i) => new AxisLine(i)).ToArray());
+                new ObservableCollection<AxisLine>(Enumerable.Range(0, WorkViewModel.AxisCount).Select((a, i) => new AxisLine(i)).ToArray());
         }
 
         public string TransportType { get; set; }
@@ -47,11 +47,11 @@ namespace Scales.ViewModel
             }
         }
 
-        public void SetData(List<WeighingPoint> trailerPoints, int startPosition)
+        public void SetData(List<WeighingPoint> points, int startPosition)
         {
-            foreach (var trailerPoint in trailerPoints)
+            foreach (var point in points)
             {
-                SetData(trailerPoint, startPosition);
+                SetData(point, startPosition);
             }
         }
     }

@@ -71,9 +71,7 @@ namespace Scales.ViewModel
 
         private static XpsDocumentWriter GetPrintXpsDocumentWriter(PrintQueue printQueue)
         {
-            XpsDocumentWriter xpsDocumentWriter = PrintQueue.CreateXpsDocumentWriter(printQueue);
-
-            return xpsDocumentWriter;
+            return PrintQueue.CreateXpsDocumentWriter(printQueue);
         }
 
         public static void PrintFlowDocument(PrintQueue printQueue, DocumentPaginator document)
