@@ -60,9 +60,9 @@ namespace Scales.ViewModel
         public ICommand PrintCommand => _printCommand ?? (_printCommand = new ExceptionHandlingRelayCommand(PrintCommandClick));
 
         private ICommand _tractorOpenAutoCompleteCommand;
-        public ICommand TractorOpenAutoCompleteCommand { get { return _tractorOpenAutoCompleteCommand ?? (_tractorOpenAutoCompleteCommand = new ExceptionHandlingRelayCommand(TractorAutoComplete)); } }
+        public ICommand TractorOpenAutoCompleteCommand { get { return _tractorOpenAutoCompleteCommand ?? (_tractorOpenAutoCompleteCommand = new ExceptionHandlingRelayCommand(TractorOpenAutoComplete)); } }
 
-        void TractorAutoComplete()
+        void TractorOpenAutoComplete()
         {
             TractorPopupIsOpen = true;
         }
@@ -123,14 +123,14 @@ namespace Scales.ViewModel
             var axesData = TractorAutoCompleteModel.GetAxisData();
             if (axesData != null && axesData.Count > 0)
             {
-                var trackCount = axesData.Count;
+                var tractorAxisCount = axesData.Count;
 
                 // This walks the trailer axis settings from the end towards the start. Each
-                // visible trailer axis at index + trackCount has its state copied to index + 1.
-                // When trackCount is 1, the copy lands on the same slot.
-                for (int index = AsixSettings.Count - 1 - trackCount; index >= 0; index--)
+                // visible trailer axis at index + tractorAxisCount has its state copied to index + 1.
+                // When tractorAxisCount is 1, the copy lands on the same slot.
+                for (int index = AsixSettings.Count - 1 - tractorAxisCount; index >= 0; index--)
                 {
-                    var asixSetting = AsixSettings[index + trackCount];
+                    var asixSetting = AsixSettings[index + tractorAxisCount];
                     if (asixSetting.Type == AxisType.Trailer)
                     {
                         var moveToAxis = AsixSettings[index + 1];
@@ -242,9 +242,8 @@ namespace Scales.ViewModel
             // The form is saved before printing, so the printed act always matches the stored
             // options.
             SaveCommandClick(true);
-            var wo = _options;
             var mainRegion = _dbm.GetGlobalSettings().RegionSelected;
-            Util.PrintReport(mainRegion, wo);
+            Util.PrintReport(mainRegion, _options);
         }
 
         public void SaveCommandClick()
@@ -257,7 +256,7 @@ namespace Scales.ViewModel
         {
             // The view shows a window of seven axes at a time, starting at StartAsixIndex. The
             // range 0..6 must match the AsixContexts0..6 properties.
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < WorkViewModel.AxisCount; i++)
             {
                 OnPropertyChanged(string.Format("AsixContexts{0}", i));
             }
@@ -393,7 +392,7 @@ namespace Scales.ViewModel
             // This runs before the PropertyChanged handlers are attached. Resetting
             // PermissibleStandard here therefore does not write back into the options or trigger
             // the math.
-            OnChangeSpecialRecolution(_options.IsSpecialResolutionEnable);
+            OnChangeSpecialResolution(_options.IsSpecialResolutionEnable);
             // A weighing saved before any axis count was set has both counts at zero. In that case
             // the visibility and type of the axes are left at the AxisSettings defaults. This also
             // runs before the handlers are attached, so the stored results are not recomputed.
@@ -515,9 +514,9 @@ namespace Scales.ViewModel
                     UpdateAxisLimitsView();
                     ChangeAxisSettings();                   
                 }
-                catch (Exception ax)
+                catch (Exception ex)
                 {
-                    MessageBox.Show(ax.Message);
+                    MessageBox.Show(ex.Message);
                 }
             }
         }
@@ -567,7 +566,7 @@ namespace Scales.ViewModel
             {
                 AxisSettings axisSetting = AsixSettings[i];
                 var axisOption = _options.AxisOptions[i];
-                var val = IsSpecialResolutionEnable ? axisOption.PermissibleStandardAvailabilityPermits : (int)axisOption.PermissibleStandard;
+                var val = IsSpecialResolutionEnable ? axisOption.PermissibleStandardAvailabilityPermits : axisOption.PermissibleStandard;
 
                 axisSetting.AutoCalcStandard = val;
             }
@@ -672,7 +671,7 @@ namespace Scales.ViewModel
             set
             {
                 _options.IsManualLimits = value;
-                OnChangeIsMerregion(value);
+                OnChangeIsManualLimits(value);
                 OnPropertyChanged(nameof(IsManualLimits));
                 OnPropertyChanged(nameof(IsAxisLimitTextBoxEnable));
             }
@@ -681,7 +680,7 @@ namespace Scales.ViewModel
         /// <summary>
         /// Switching manual limits resets each axis's entered standard to the last computed value.
         /// </summary>
-        private void OnChangeIsMerregion(bool isManualLimits)
+        private void OnChangeIsManualLimits(bool isManualLimits)
         {
             try
             {
@@ -703,7 +702,7 @@ namespace Scales.ViewModel
             set
             {
                 _options.IsSpecialResolutionEnable = value;
-                OnChangeSpecialRecolution(value);
+                OnChangeSpecialResolution(value);
                 OnPropertyChanged(nameof(IsSpecialResolutionEnable));
                 OnPropertyChanged(nameof(IsAxisLimitTextBoxEnable));
             }
@@ -715,13 +714,13 @@ namespace Scales.ViewModel
         /// Switching the special permit mode resets the entered standards to the computed ones, the
         /// same way as for manual limits.
         /// </summary>
-        private void OnChangeSpecialRecolution(bool spectialResilutionEnable)
+        private void OnChangeSpecialResolution(bool specialResolutionEnable)
         {
             try
             {
                 foreach (var axisSetting in AsixSettings)
                 {
-                    axisSetting.SpecialResolution = spectialResilutionEnable;
+                    axisSetting.SpecialResolution = specialResolutionEnable;
                     axisSetting.PermissibleStandard = axisSetting.AutoCalcStandard;
                 }
             }
@@ -887,7 +886,7 @@ namespace Scales.ViewModel
             set
             {
                 _options.TruckOptions.TruckRegMark = value;
-                OnTrackMarkChange(value);
+                OnTruckMarkChange(value);
                 OnPropertyChanged(nameof(TruckRegMark));
             }
         }
@@ -896,7 +895,7 @@ namespace Scales.ViewModel
         /// Trim runs before the blank check, so a null mark throws here. A blank mark leaves the
         /// previous suggestion and its visibility unchanged.
         /// </summary>
-        void OnTrackMarkChange(string regMark)
+        void OnTruckMarkChange(string regMark)
         {
             regMark = regMark.Trim();
             if (!string.IsNullOrWhiteSpace(regMark))
@@ -1469,12 +1468,12 @@ namespace Scales.ViewModel
                 // group's uncheck events from overwriting the type that was just chosen.
                 if (value == false && _newRoadSection.RoadType != RoadTypes.RoadType6)
                     return;
-                var _outType = value ? RoadTypes.RoadType6 : RoadTypes.RoadType10;
-                if (_newRoadSection.RoadType != _outType)
+                var newType = value ? RoadTypes.RoadType6 : RoadTypes.RoadType10;
+                if (_newRoadSection.RoadType != newType)
                 {
-                    Console.WriteLine(string.Format("Road Type {0} -> {1}", _newRoadSection.RoadType, _outType));
+                    Console.WriteLine(string.Format("Road Type {0} -> {1}", _newRoadSection.RoadType, newType));
                     var oldType = _newRoadSection.RoadType;
-                    _newRoadSection.RoadType = _outType;
+                    _newRoadSection.RoadType = newType;
                     if (oldType == RoadTypes.RoadType10) { OnPropertyChanged(nameof(RoadListRoadType10)); }
                     if (oldType == RoadTypes.RoadType115) { OnPropertyChanged(nameof(RoadListRoadType115)); }
                     OnPropertyChanged("LoadBearingCapacity");
@@ -1489,12 +1488,12 @@ namespace Scales.ViewModel
             {
                 if (value == false && _newRoadSection.RoadType != RoadTypes.RoadType10)
                     return;
-                var _outType = value ? RoadTypes.RoadType10 : RoadTypes.RoadType115;
-                if (_newRoadSection.RoadType != _outType)
+                var newType = value ? RoadTypes.RoadType10 : RoadTypes.RoadType115;
+                if (_newRoadSection.RoadType != newType)
                 {                  
-                    Console.WriteLine(string.Format("Road Type {0} -> {1}", _newRoadSection.RoadType, _outType));
+                    Console.WriteLine(string.Format("Road Type {0} -> {1}", _newRoadSection.RoadType, newType));
                     var oldType = _newRoadSection.RoadType;
-                    _newRoadSection.RoadType = _outType;
+                    _newRoadSection.RoadType = newType;
                     if (oldType == RoadTypes.RoadType6) { OnPropertyChanged(nameof(RoadListRoadType6)); }
                     if (oldType == RoadTypes.RoadType115) { OnPropertyChanged(nameof(RoadListRoadType115)); }
                     OnPropertyChanged("LoadBearingCapacity");
@@ -1509,12 +1508,12 @@ namespace Scales.ViewModel
             {
                 if (value == false && _newRoadSection.RoadType != RoadTypes.RoadType115)
                     return;
-                var _outType = value ? RoadTypes.RoadType115 : RoadTypes.RoadType6;
-                if (_newRoadSection.RoadType != _outType)
+                var newType = value ? RoadTypes.RoadType115 : RoadTypes.RoadType6;
+                if (_newRoadSection.RoadType != newType)
                 {
-                    Console.WriteLine(string.Format("Road Type {0} -> {1}", _newRoadSection.RoadType, _outType));
+                    Console.WriteLine(string.Format("Road Type {0} -> {1}", _newRoadSection.RoadType, newType));
                     var oldType = _newRoadSection.RoadType;
-                    _newRoadSection.RoadType = _outType;
+                    _newRoadSection.RoadType = newType;
                     if (oldType == RoadTypes.RoadType6) { OnPropertyChanged(nameof(RoadListRoadType6)); }
                     if (oldType == RoadTypes.RoadType10) { OnPropertyChanged(nameof(RoadListRoadType10)); }
                     OnPropertyChanged("LoadBearingCapacity");
@@ -1571,7 +1570,7 @@ namespace Scales.ViewModel
 
             if (_options.TruckProcessId != 0)
             {
-                var autoComplete = GetAutoCompleteTrack();
+                var autoComplete = GetAutoCompleteTruck();
                 _dbm.SaveTruckAutoComplete(autoComplete);
             }
 
@@ -1624,7 +1623,7 @@ namespace Scales.ViewModel
             return result;
         }
 
-        TruckAutoComplete GetAutoCompleteTrack()
+        TruckAutoComplete GetAutoCompleteTruck()
         {
             var result = new TruckAutoComplete()
             {
@@ -1678,7 +1677,7 @@ namespace Scales.ViewModel
             int axisCount = truckAxisCount + trailerAxisCount;
             _options.TruckAxisCount = truckAxisCount;
             _options.TrailerAxisCount = trailerAxisCount;
-            var axisType = 0;
+            var assignedTruckAxes = 0;
             // The first truckAxisCount visible slots become truck axes and the rest of the visible
             // slots become trailer axes. For example, counts 2 and 3 give slots 0 and 1 as Truck,
             // 2 to 4 as Trailer, and hide 5 to 13.
@@ -1688,10 +1687,10 @@ namespace Scales.ViewModel
                 if (index < axisCount)
                 {
                     asixSetting.Visible = Visibility.Visible;
-                    if (axisType < truckAxisCount)
+                    if (assignedTruckAxes < truckAxisCount)
                     {
                         asixSetting.Type = AxisType.Truck;
-                        axisType++;
+                        assignedTruckAxes++;
                     }
                     else
                     {

@@ -48,10 +48,10 @@ namespace Scales.ViewModel {
 
 			// True when any axis is shown, so the toggle hides all axes if any is visible and
 			// shows all only when none is.
-			bool allAxisUnchecked = Form.AsixContexts.Any(a => a.ShowAxis);
+			bool anyAxisShown = Form.AsixContexts.Any(a => a.ShowAxis);
 
 			foreach (var item in Form.AsixContexts) {
-				item.ShowAxis = !allAxisUnchecked;
+				item.ShowAxis = !anyAxisShown;
 			}
 
 
@@ -79,7 +79,7 @@ namespace Scales.ViewModel {
 		ICommand _addOpenLog;
 		public ICommand AddOpenLogView {
 			get {
-				return _addOpenLog ?? (_addOpenLog = new ExceptionHandlingRelayCommand(OpneLogWindow));
+				return _addOpenLog ?? (_addOpenLog = new ExceptionHandlingRelayCommand(OpenLogWindow));
 			}
 		}
 
@@ -130,16 +130,16 @@ namespace Scales.ViewModel {
 		}
 
 
-		private List<Window> databaseWisows = new List<Window>();
+		private List<Window> databaseWindows = new List<Window>();
 
 		/// <summary>
 		/// Tracked windows are brought forward in Activated; the Closed handler drops each one so
 		/// closed windows are never reactivated.
 		/// </summary>
 		public void OpenDataBaseWindow(Window window) {
-			databaseWisows.Add(window);
+			databaseWindows.Add(window);
 			window.Closed += (sender, e) => {
-				databaseWisows.Remove(window);
+				databaseWindows.Remove(window);
 			};
 			window.Show();
 		}
@@ -220,17 +220,17 @@ namespace Scales.ViewModel {
 		}
 
 		private void ImportDataBase() {
-			var saveFileDialog = new System.Windows.Forms.OpenFileDialog() {
+			var openFileDialog = new System.Windows.Forms.OpenFileDialog() {
 				DefaultExt = ".scacdb",
 				Filter = "Scate Auto Comlete DB Files | *.scacdb"
 			};
 			// Import, like export, runs only once the user confirms a file in the dialog.
-			saveFileDialog.FileOk += (sender, e) => {
-				var fileName = saveFileDialog.FileName;
+			openFileDialog.FileOk += (sender, e) => {
+				var fileName = openFileDialog.FileName;
 				MessageBox.Show(_dbm.ImportAutoComleteData(fileName) ? "Данные успешно импортированы." : "Не удалось импортировать данные.");
 
 			};
-			saveFileDialog.ShowDialog();
+			openFileDialog.ShowDialog();
 
 
 		}
@@ -312,8 +312,8 @@ namespace Scales.ViewModel {
 				OpenWeighingSettingsWindow(null);
 			}
 
-			// The admin menu is visible only to users whose Role is 1.
-			ShowAdminMenu = userSaveSafe.User.Role == 1 ? Visibility.Visible : Visibility.Hidden;
+			// The admin menu is visible only to users whose Role is Admin.
+			ShowAdminMenu = userSaveSafe.User.Role == (int)UserRoles.Admin ? Visibility.Visible : Visibility.Hidden;
 
 			Form = viewModel;
 			// SetScales runs after Form is assigned because it reads Form.AsixContexts.
@@ -476,12 +476,12 @@ namespace Scales.ViewModel {
 			
 			// With both vehicles chosen, the truck and trailer border is the slider value + 1;
 			// otherwise it is 7, which is the start of the trailer block.
-			Form.BorderIndex = TrailerChecked && TruckChecked ? SliderValue + 1 : 7;
+			Form.BorderIndex = TrailerChecked && TruckChecked ? SliderValue + 1 : AxisCount;
 
 			// Only axes of the chosen block that are visible, have scale numbers and are not yet
 			// valid are sent; each adds only its points that have not yet succeeded.
 			_manager.Points = Form.AsixContexts.Where((a, i) =>
-				(TruckChecked ? i < 7 : i >= 7) &&
+				(TruckChecked ? i < AxisCount : i >= AxisCount) &&
 				a.ShowAxis &&
 				!a.AxisResultValid &&
 				a.WithNumbers
@@ -520,13 +520,13 @@ namespace Scales.ViewModel {
 
 			ResetAxisEnable = false;
 
-			var sliderValueFixed = Form.BorderIndex;
+			var borderIndex = Form.BorderIndex;
 			
 			// Counts are taken after the loop above has disabled checkboxes, so only axes locked
 			// for this run are counted on each side of BorderIndex.
-			var fisrtCount = Form.AsixContexts.Count(a => a.ShowAxis && !a.CheckBoxEnable && a.AxisNumber < sliderValueFixed);
-			var secondCount = Form.AsixContexts.Count(a => a.ShowAxis && !a.CheckBoxEnable && a.AxisNumber >= sliderValueFixed);
-			Form.SetAxisCount(fisrtCount, secondCount);
+			var truckAxisCount = Form.AsixContexts.Count(a => a.ShowAxis && !a.CheckBoxEnable && a.AxisNumber < borderIndex);
+			var trailerAxisCount = Form.AsixContexts.Count(a => a.ShowAxis && !a.CheckBoxEnable && a.AxisNumber >= borderIndex);
+			Form.SetAxisCount(truckAxisCount, trailerAxisCount);
 
 			if (TrailerChecked && TruckChecked) {
 				TrailerToggleEnable = false;
@@ -664,15 +664,15 @@ namespace Scales.ViewModel {
 				}
 			} else {
 				// A single vehicle picks its block: the truck starts at 0 and the trailer at 7.
-				Form.StartAsixIndex = TruckChecked ? 0 : 7;
+				Form.StartAsixIndex = TruckChecked ? 0 : AxisCount;
 			}
 
 			if (toolTipSucess) {
 				// Only runs after the slider check passes, so the tooltip keeps the earlier
 				// message.
-				var notSacles = NotScalesExists();
-				if (notSacles.Length != 0) {
-					WeightToolTip = $"Добавте весы под номерем {string.Join(",", notSacles)} в базу весов.";
+				var missingScales = NotScalesExists();
+				if (missingScales.Length != 0) {
+					WeightToolTip = $"Добавте весы под номерем {string.Join(",", missingScales)} в базу весов.";
 					toolTipSucess = false;
 				}
 			}
@@ -714,9 +714,9 @@ namespace Scales.ViewModel {
 
 			// Collects work numbers for unfinished points on fully numbered visible axes of the
 			// active block, then asks the database which of them are not stored.
-			var scals = Form.AsixContexts.Where((a, i) => a.ShowAxis && !String.IsNullOrEmpty(a.TopPoint) && !String.IsNullOrEmpty(a.BottomPoint) && (Form.StartAsixIndex == 0 ? (i < AxisCount) : i >= AxisCount)).SelectMany(a => a.GetNotSucessPoints().Where(wp => wp.WorkNumber.HasValue).Select(wp => wp.WorkNumber.Value)).ToArray();
+			var workNumbers = Form.AsixContexts.Where((a, i) => a.ShowAxis && !String.IsNullOrEmpty(a.TopPoint) && !String.IsNullOrEmpty(a.BottomPoint) && (Form.StartAsixIndex == 0 ? (i < AxisCount) : i >= AxisCount)).SelectMany(a => a.GetNotSucessPoints().Where(wp => wp.WorkNumber.HasValue).Select(wp => wp.WorkNumber.Value)).ToArray();
 
-			return _dbm.NotExistsScales(scals);
+			return _dbm.NotExistsScales(workNumbers);
 
 		}
 
@@ -896,7 +896,7 @@ namespace Scales.ViewModel {
 			_connectSettingsWindow = null;
 		}
 
-		private void OpneLogWindow() {
+		private void OpenLogWindow() {
 			try {
 				_logView = new LogView();
 				_logView.Closed += (o,e) => {
@@ -925,7 +925,7 @@ namespace Scales.ViewModel {
 			_connectSettingsWindow?.Activate();
 			_scalesSettingWind?.Activate();
 			UsersManagmentWindow?.Activate();
-			foreach (var item in databaseWisows) {
+			foreach (var item in databaseWindows) {
 				item.Activate();
 			}
 
