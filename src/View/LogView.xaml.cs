@@ -48,8 +48,7 @@ namespace Scales.View
             Regex regex = new Regex("[^0-9.]");
             // Trimming means leading or trailing spaces are ignored, and whitespace-only text
             // trims to empty, which passes.
-            var checker = regex.IsMatch(text.Trim());
-            return !checker;
+            return !regex.IsMatch(text.Trim());
         }
 
         #endregion

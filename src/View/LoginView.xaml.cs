@@ -18,11 +18,11 @@ namespace Scales.View
             var programVersion = string.Format("{0}.{1}.{2}", ver.Major, ver.Minor, ver.Build);
             programName.Content = "DordeRen " + programVersion;
 
-            Activated += (e, o) =>
+            Activated += (sender, args) =>
             {
                 // Throws if DataContext is not a LoginViewModel when the window is activated.
                 var context = (LoginViewModel) DataContext;
-                context.Activated(e, o);
+                context.Activated(sender, args);
             };
         }
     }

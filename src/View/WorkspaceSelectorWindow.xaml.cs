@@ -13,8 +13,8 @@ namespace Scales.View
             InitializeComponent();
             // Forwards the window's Activated event to the view model, and assumes DataContext is
             // already a WorkspaceSelectorViewModel.
-            Activated += (e, o) =>
-                ((WorkspaceSelectorViewModel) DataContext).Activated(e, o);
+            Activated += (sender, args) =>
+                ((WorkspaceSelectorViewModel) DataContext).Activated(sender, args);
         }
     }
 }

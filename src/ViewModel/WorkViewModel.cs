@@ -370,9 +370,9 @@ namespace Scales.ViewModel {
 		/// </summary>
 		private void SetScales() {
 			var scales = _dbm.GetScales().OrderBy(a => a.WorkNumber).ToList();
-			var axis = Form.AsixContexts.Where(a => a.ShowAxis).ToList();
-			for (var i = 0; i < scales.Count && i < axis.Count * 2; i++) {
-				var currentAxis = axis[i / 2];
+			var visibleAxes = Form.AsixContexts.Where(a => a.ShowAxis).ToList();
+			for (var i = 0; i < scales.Count && i < visibleAxes.Count * 2; i++) {
+				var currentAxis = visibleAxes[i / 2];
 				var scale = scales[i];
 				if (i % 2 == 0) {
 					currentAxis.BottomPoint = scale.WorkNumber.ToString();
