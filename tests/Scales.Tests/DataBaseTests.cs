@@ -20,7 +20,7 @@ namespace Scales.Tests
         private static LiteDataBase NewDataBase() => new LiteDataBase(new WorkSpaceStore.WorkSpaceStore(), new SaveSafe());
 
         private static UserModel Operator(LiteDataBase db) =>
-            db.AddUser(new UserModel { Login = "Оператор", Password = "1111".Md5Hash(), PasswordLength = 4, Role = 2 });
+            db.AddUser(new UserModel { Login = "Оператор", Password = "1111".Md5Hash(), PasswordLength = 4, Role = (int)UserRoles.Manager });
 
         private static void AddScales(LiteDataBase db, int workNumber) =>
             db.AddNewScales(new ScaleModel { WorkNumber = workNumber, FactoryNumber = "Ф" + workNumber, SerialNumber = "С1", ValidDate = DateTime.Today, IssueDate = DateTime.Today });
@@ -38,7 +38,7 @@ namespace Scales.Tests
                 Assert.True(File.Exists("./DefaultWorkspace/database.db"));
                 Assert.Equal(new[] { "Администратор", "Менеджер" }, db.GetRoles().Select(r => r.RoleName));
                 var admin = Assert.Single(db.GetUsers());
-                Assert.Equal(("Администратор", 1), (admin.Login, admin.Role));
+                Assert.Equal(("Администратор", (int)UserRoles.Admin), (admin.Login, admin.Role));
                 Assert.Equal("123456".Md5Hash(), admin.Password);
             }
         }
